@@ -1,0 +1,332 @@
+namespace LanleDor.ArchiveViewer.UI.ViewModels
+{
+    using System;
+    using System.ComponentModel;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Linq;
+    using System.Threading;
+    using System.Windows.Data;
+    using System.Windows.Input;
+    using Microsoft.Win32;
+    using LanleDor.ArchiveViewer.Configuration;
+    using LanleDor.ArchiveViewer.Data;
+    using LanleDor.ArchiveViewer.Data.Filtering;
+    using LanleDor.ArchiveViewer.Data.Repositories;
+    using LanleDor.ArchiveViewer.Data.Sorting;
+    using LanleDor.ArchiveViewer.Exporting;
+    using LanleDor.ArchiveViewer.Printing;
+    using LanleDor.Diagnostics;
+    using LanleDor.UI.Input;
+
+    /// <summary>
+    /// Owns the loaded archive file and its entry view, and hands that view to the filter and sort
+    /// view models.
+    /// </summary>
+    public class ArchiveFileViewModel : NotifyPropertyChangedBase
+    {
+        public ArchiveFileViewModel()
+        {
+            this.filterViewModel = new ArchiveEntryFilterViewModel();
+            this.sortViewModel = new ArchiveEntrySortViewModel();
+            this.configuration = new BeltaBexConfiguration();
+
+            this.OpenCommand = new ActionCommand(this.OpenAsync);
+            this.PrintPreviewCommand = new ActionCommand(this.PrintPreview);
+            this.ExportToCsvCommand = new ActionCommand(this.ExportToCsv);
+        }
+
+        /// <summary>
+        /// Despite the name, this returns once a background thread has started; that thread loads
+        /// the file.
+        /// </summary>
+        private void OpenAsync()
+        {
+            try
+            {
+                OpenFileDialog openFileDialog = this.CreateOpenFileDialog();
+                Nullable<bool> result = openFileDialog.ShowDialog();
+
+                if (result == true)
+                {
+                    Thread openThread = new Thread(new ParameterizedThreadStart(this.LoadArchive));
+                    // The loader runs on its own STA thread so the UI thread stays responsive
+                    // while the file is read.
+                    openThread.SetApartmentState(ApartmentState.STA);
+                    openThread.Start(openFileDialog.FileName);
+                }
+            }
+            catch (FileNotFoundException fnfe)
+            {
+                ErrorReporting.GetResponse(fnfe, false, true, "Archiving", "Normal");
+            }
+            catch (Exception exception)
+            {
+                ErrorReporting.GetResponse(exception, false, true, "Archiving", "Blocker");
+            }
+        }
+
+        private void LoadArchive(Object obj)
+        {
+            var filePath = Convert.ToString(obj);
+            // The lock keeps two overlapping opens from interleaving their property updates.
+            lock (this.Synchronizer)
+            {
+                ArchiveFileRepository archiveFileRepository = new ArchiveFileRepository();
+                Stopwatch stopwatch = new Stopwatch();
+
+                this.IsOpen = false;
+                this.IsOpening = true;
+                stopwatch.Start();
+
+                try
+                {
+                    // The setter rebuilds the entry view and raises change notifications from this
+                    // background thread.
+                    this.ArchiveFile = archiveFileRepository.GetFile(filePath);
+                }
+                catch (FileNotFoundException fnfe)
+                {
+                    ErrorReporting.GetResponse(fnfe, false, true, "Archiving", "Normal");
+                }
+                catch (Exception exception)
+                {
+                    ErrorReporting.GetResponse(exception, false, true, "Archiving", "Blocker");
+                }
+                finally
+                {
+                    stopwatch.Stop();
+                    // IsOpen is set true even when loading failed, in which case the previously
+                    // loaded file stays in place.
+                    this.IsOpen = true;
+                    this.IsOpening = false;
+                    this.LastOpenTime = stopwatch.ElapsedMilliseconds;
+                }
+            }
+        }
+
+        private void PrintPreview()
+        {
+            try
+            {
+                ArchiveFileViewModelPrintDocument printDocument = new ArchiveFileViewModelPrintDocument(this);
+                printDocument.PrintPreview();
+            }
+            catch (Exception exception)
+            {
+                ErrorReporting.GetResponse(exception, false, true, "Archiving", "Blocker");
+            }
+        }
+
+        private void ExportToCsv()
+        {
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Title = "Export to CSV";
+            saveFileDialog.DefaultExt = "csv";
+            saveFileDialog.Filter = "CSV Files|*.csv";
+            // Reads ArchiveFile.FilePath, so this expects a file to have been loaded already.
+            saveFileDialog.FileName = Path.GetFileNameWithoutExtension(this.ArchiveFile.FilePath);
+
+            bool? result = saveFileDialog.ShowDialog();
+            if (result == true)
+            {
+                CsvFileArchiveFileViewModelExporter exporter = new CsvFileArchiveFileViewModelExporter(saveFileDialog.FileName);
+                try
+                {
+                    exporter.Export(this);
+                }
+                catch (IOException ioe) when (ioe.Message.Contains("being used by another process."))
+                {
+                    ErrorReporting.GetResponse(ioe, false, false, "Archiving", "Normal");
+                }
+                catch (Exception exception)
+                {
+                    ErrorReporting.GetResponse(exception, false, true, "Archiving", "Blocker");
+                }
+            }
+        }
+
+        private OpenFileDialog CreateOpenFileDialog()
+        {
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+
+            // The configuration is loaded lazily, the first time the dialog is built.
+            if (!this.configuration.IsLoaded)
+            {
+                this.configuration.Load();
+            }
+
+            openFileDialog.Title = "Select an archive file to view.";
+            openFileDialog.Filter = "Text Files|*.txt";
+
+            if (!String.IsNullOrEmpty(this.configuration.ArchiveFolder))
+            {
+                openFileDialog.InitialDirectory = this.configuration.ArchiveFolder;
+            }
+
+            return openFileDialog;
+        }
+
+        public ArchiveFile ArchiveFile
+        {
+            get
+            {
+                return this.archiveFile;
+            }
+
+            private set
+            {
+                if (!Object.ReferenceEquals(this.archiveFile, value))
+                {
+                    this.archiveFile = value;
+                    // A copy of the entries goes into the view, so filtering and sorting never
+                    // change the archive file's own collection.
+                    this.ArchiveEntries = CollectionViewSource.GetDefaultView(this.archiveFile.ArchiveEntries.ToList());
+                    this.OnPropertyChanged("ArchiveFile");
+                }
+            }
+        }
+
+        public ICollectionView ArchiveEntries
+        {
+            get
+            {
+                return this.archiveEntries;
+            }
+
+            private set
+            {
+                if (!Object.ReferenceEquals(value, this.archiveEntries))
+                {
+                    this.archiveEntries = value;
+                    // The filter view model receives the view before the time bounds, so setting
+                    // those bounds filters the new entries.
+                    this.filterViewModel.ArchiveEntries = this.archiveEntries;
+                    // The maximum time is set before the minimum; a file with no dates falls back
+                    // to the full floor-to-ceiling range.
+                    this.filterViewModel.MaximumTime = this.archiveFile.EndDate.HasValue ? this.archiveFile.EndDate.Value.TimeOfDay : ArchiveEntryFilter.TimeCeiling;
+                    this.filterViewModel.MinimumTime = this.archiveFile.StartDate.HasValue ? this.archiveFile.StartDate.Value.TimeOfDay : ArchiveEntryFilter.TimeFloor;
+                    this.sortViewModel.ArchiveEntries = this.archiveEntries;
+                    this.OnPropertyChanged("ArchiveEntries");
+                }
+            }
+        }
+
+        public ArchiveEntryFilterViewModel FilterViewModel
+        {
+            get
+            {
+                return this.filterViewModel;
+            }
+
+            private set
+            {
+                if (!Object.ReferenceEquals(value, this.filterViewModel))
+                {
+                    this.filterViewModel = value;
+                    this.OnPropertyChanged("FilterViewModel");
+                }
+            }
+        }
+
+        public ArchiveEntrySortViewModel SortViewModel
+        {
+            get
+            {
+                return this.sortViewModel;
+            }
+
+            private set
+            {
+                if (!Object.ReferenceEquals(value, this.sortViewModel))
+                {
+                    this.sortViewModel = value;
+                    this.OnPropertyChanged("SortViewModel");
+                }
+            }
+        }
+
+        public Boolean IsOpen
+        {
+            get
+            {
+                return this.isOpen;
+            }
+
+            private set
+            {
+                if (value != this.isOpen)
+                {
+                    this.isOpen = value;
+                    this.OnPropertyChanged("IsOpen");
+                }
+            }
+        }
+
+        public Boolean IsOpening
+        {
+            get
+            {
+                return this.isOpening;
+            }
+
+            private set
+            {
+                if (value != this.isOpening)
+                {
+                    this.isOpening = value;
+                    this.OnPropertyChanged("IsOpening");
+                }
+            }
+        }
+
+        public Int64 LastOpenTime
+        {
+            get
+            {
+                return this.lastOpenTime;
+            }
+
+            private set
+            {
+                if (value != this.lastOpenTime)
+                {
+                    this.lastOpenTime = value;
+                    this.OnPropertyChanged("LastOpenTime");
+                }
+            }
+        }
+
+        public ICommand OpenCommand
+        {
+            get;
+            private set;
+        }
+        
+        public ICommand PrintPreviewCommand
+        {
+            get;
+            private set;
+        }
+        
+        public ICommand ExportToCsvCommand
+        {
+            get;
+            set;
+        }
+        
+        private ArchiveFile archiveFile;
+        private ICollectionView archiveEntries;
+
+        private ArchiveEntryFilterViewModel filterViewModel;
+        private ArchiveEntrySortViewModel sortViewModel;
+
+        private Boolean isOpen;
+        private Boolean isOpening;
+        private Int64 lastOpenTime;
+
+        private readonly IBeltaBexConfiguration configuration;
+
+        private readonly object Synchronizer = new object();
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using LanleDor.Sensors;
+using LanleDor.Sensors.Hardware;
+
+namespace LanleDor.BeltaBex.Service.Mail.Alerts {
+	/// <summary>Email group for EmergencyEmailAlertTask.</summary>
+	public sealed class EmergencyEmailGroup : MultiSensorEmailGroup {
+
+		#region Constructor
+
+		/// <summary>Constructs a new instance.</summary>
+		public EmergencyEmailGroup(String[] uniqueIDs, String name) : base(uniqueIDs, name) {}
+
+		/// <summary>Constructs a new instance.</summary>
+		public EmergencyEmailGroup(String[] uniqueIDs, String name, DaySpan[] dailyAllowances) : base(uniqueIDs, name, dailyAllowances) {}
+
+		#endregion
+
+		#region Public Properties
+
+		/// <summary>Gets the emergency state of all readouts sent to this group.</summary>
+		public EmergencyState EmergencyState {
+			// Active if any stored readout reports Active; None when the group holds no readouts.
+			get {
+				EmergencyState emergencyState = EmergencyState.None;
+
+				lock (Readouts) {
+					foreach (SensorReadout readout in Readouts) {
+						if (readout.UnitReadout.EmergencyState == EmergencyState.Active) {
+							emergencyState = EmergencyState.Active;
+							break;
+						}
+					}
+				}
+
+				return emergencyState;
+			}
+		}
+
+		#endregion
+	}
+}
