@@ -11,8 +11,8 @@ using System.Net;
 using System.Linq;
 using System.Reflection;
 using LanleDor.Net;
-using LanleDor.Sensors;
-using LanleDor.Sensors.Hardware;
+using LanleDor.Core.Data;
+using LanleDor.Core.Hardware;
 using LanleDor.UI;
 using LanleDor.UI.Windows;
 using LanleDor.UI.Diagnostics;
@@ -1717,7 +1717,7 @@ namespace LanleDor.BeltaBex.Console
                         }
 						break;
 					case ViewOption.Ad:
-						if (((EnergyRange)criteria).IsInRange(card.Readout.WeatherReadout.AD))
+						if (((EnergyRange)criteria).IsInRange(card.Readout.WeatherReadout.Ad))
 						{
 							card.Visibility = Visibility.Visible;
 						}
@@ -1728,7 +1728,7 @@ namespace LanleDor.BeltaBex.Console
 
 						break;
 					case ViewOption.Di:
-						if (((EnergyRange)criteria).IsInRange(card.Readout.WeatherReadout.DI))
+						if (((EnergyRange)criteria).IsInRange(card.Readout.WeatherReadout.Di))
 						{
 							card.Visibility = Visibility.Visible;
 						}
@@ -1739,7 +1739,7 @@ namespace LanleDor.BeltaBex.Console
 
 						break;
 					case ViewOption.Fcc:
-						if (((EnergyRange)criteria).IsInRange(card.Readout.WeatherReadout.FCC))
+						if (((EnergyRange)criteria).IsInRange(card.Readout.WeatherReadout.Fcc))
 						{
 							card.Visibility = Visibility.Visible;
 						}
@@ -1750,7 +1750,7 @@ namespace LanleDor.BeltaBex.Console
 
 						break;
 					case ViewOption.Lhl:
-						if (((EnergyRange)criteria).IsInRange(card.Readout.WeatherReadout.LHL))
+						if (((EnergyRange)criteria).IsInRange(card.Readout.WeatherReadout.Lhl))
 						{
 							card.Visibility = Visibility.Visible;
 						}

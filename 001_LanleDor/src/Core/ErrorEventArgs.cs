@@ -1,4 +1,5 @@
 using System;
+using LanleDor.Diagnostics;
 
 namespace LanleDor.Core
 {
@@ -10,7 +11,7 @@ namespace LanleDor.Core
         /// Action starts as None until a handler sets it. AllowOptions tells the handler whether
         /// choosing an action is offered.
         /// </summary>
-        private ProblemNotificationResult action = ProblemNotificationResult.None;
+        private ErrorResponse action = ErrorResponse.None;
 
         public ErrorEventArgs(Exception exception, bool allowOptions)
         {
@@ -26,7 +27,7 @@ namespace LanleDor.Core
             }
         }
 
-        public ProblemNotificationResult Action
+        public ErrorResponse Action
         {
             get
             {

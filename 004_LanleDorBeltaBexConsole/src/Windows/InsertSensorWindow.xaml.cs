@@ -6,8 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using LanleDor.Diagnostics;
 using LanleDor.IO.Licensing;
-using LanleDor.Sensors;
-using LanleDor.Sensors.Hardware;
+using LanleDor.Core.Data;
+using LanleDor.Core.Hardware;
 using LanleDor.BeltaBex.Core.IO;
 using LanleDor.BeltaBex.DAL;
 using LanleDor.BeltaBex.DAL.Model;
@@ -149,7 +149,7 @@ namespace LanleDor.BeltaBex.Console.Windows
         /// </summary>
         private bool IsValid()
         {
-            if(!UnitReadout.IsUniqueIDValid(uniqueIDTextBox.Text))
+            if(!UniqueId.IsValid(uniqueIDTextBox.Text))
             {
                 WindowExtensions.DisplayInputError(this, "A valid unique ID must be supplied.");
                 uniqueIDTextBox.Focus();
@@ -163,14 +163,14 @@ namespace LanleDor.BeltaBex.Console.Windows
                 return false;
             }
 
-            if(!SensorLocation.IsLatitudeValid(latitudeTextBox.Text))
+            if(!SensorLocation.LatitudeIsValid(latitudeTextBox.Text))
             {
                 WindowExtensions.DisplayInputError(this, "A valid latitude must be provided.");
                 latitudeTextBox.Focus();
                 return false;
             }
 
-            if (!SensorLocation.IsLongitudeValid(longitudeTextBox.Text))
+            if (!SensorLocation.LongitudeIsValid(longitudeTextBox.Text))
             {
                 WindowExtensions.DisplayInputError(this, "A valid longitude must be provided.");
                 longitudeTextBox.Focus();

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using LanleDor.UI;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 
 namespace LanleDor.BeltaBex.Console.Windows
 {

@@ -1,6 +1,6 @@
 using LanleDor.Diagnostics;
-using LanleDor.Sensors;
-using LanleDor.Sensors.Hardware;
+using LanleDor.Core.Data;
+using LanleDor.Core.Hardware;
 using LanleDor.BeltaBex.Core.IO;
 using LanleDor.BeltaBex.Console.Windows.Sensors.EmailTimeAllowances;
 using LanleDor.BeltaBex.DAL.Model;
@@ -142,14 +142,14 @@ namespace LanleDor.BeltaBex.Console.Windows
                 return false;
             }
 
-            if (!SensorLocation.IsLatitudeValid(latitudeTextBox.Text))
+            if (!SensorLocation.LatitudeIsValid(latitudeTextBox.Text))
             {
                 this.DisplayInputError("A valid latitude must be provided.");
                 latitudeTextBox.Focus();
                 return false;
             }
 
-            if (!SensorLocation.IsLongitudeValid(longitudeTextBox.Text))
+            if (!SensorLocation.LongitudeIsValid(longitudeTextBox.Text))
             {
                 this.DisplayInputError("A valid longitude must be provided.");
                 longitudeTextBox.Focus();

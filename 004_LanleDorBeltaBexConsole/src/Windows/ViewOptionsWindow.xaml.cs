@@ -1,5 +1,5 @@
 using System.Windows;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 using LanleDor.BeltaBex.Console.Controls;
 
 namespace LanleDor.BeltaBex.Console.Windows

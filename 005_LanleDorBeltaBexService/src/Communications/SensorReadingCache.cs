@@ -5,8 +5,8 @@ namespace LanleDor.BeltaBex.Service.Communications
     using System.Linq;
 
     using LanleDor;
-    using LanleDor.Sensors;
-    using LanleDor.Sensors.Hardware;
+    using LanleDor.Core.Data;
+    using LanleDor.Core.Hardware;
     using LanleDor.BeltaBex.DAL.Model;
 
     /// <summary>

@@ -8,8 +8,8 @@ namespace LanleDor.BeltaBex.Service.Communications
     using LanleDor;
     using LanleDor.Diagnostics;
     using LanleDor.Net;
-    using LanleDor.Sensors;
-    using LanleDor.Sensors.Hardware;
+    using LanleDor.Core.Data;
+    using LanleDor.Core.Hardware;
     using LanleDor.BeltaBex.DAL.Model;
 
     public class SensorReadoutRouter
@@ -238,7 +238,7 @@ namespace LanleDor.BeltaBex.Service.Communications
                     // nothing but is still echoed.
                     if (packet.Contents[0] == "ALL")
                         this.Cache.SetEmergencyStateForAll(true);
-                    else if (UnitReadout.IsUniqueIDValid(packet.Contents[0]))
+                    else if (UniqueId.IsValid(packet.Contents[0]))
                         this.Cache.SetEmergencyState(packet.Contents[0], true);
 
                     // The request packet is sent back rather than the reply built above.
@@ -255,7 +255,7 @@ namespace LanleDor.BeltaBex.Service.Communications
 
                     if (packet.Contents[0] == "ALL")
                         this.Cache.SetEmergencyStateForAll(false);
-                    else if (UnitReadout.IsUniqueIDValid(packet.Contents[0]))
+                    else if (UniqueId.IsValid(packet.Contents[0]))
                         this.Cache.SetEmergencyState(packet.Contents[0], false);
 
                     duplexer.Transmitter.Resume(packet);

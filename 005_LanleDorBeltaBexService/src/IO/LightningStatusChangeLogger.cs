@@ -7,8 +7,8 @@ namespace LanleDor.BeltaBex.Service.IO
 
     using LanleDor;
     using LanleDor.Diagnostics;
-    using LanleDor.Sensors;
-    using LanleDor.Sensors.Hardware;
+    using LanleDor.Core.Data;
+    using LanleDor.Core.Hardware;
 
     /// <summary>
     /// Collects, per sensor, the time each alert level was first seen in a storm and appends one
@@ -77,7 +77,7 @@ namespace LanleDor.BeltaBex.Service.IO
                         xmlFileReadoutChanges.Add(LightningAlert.Warning, SystemTime.Now);
                     return;
                 }
-                else if (readout.WeatherReadout.AD > 0)
+                else if (readout.WeatherReadout.Ad > 0)
                 {
                     if (!xmlFileReadoutChanges.ContainsKey(LightningAlert.LightningInArea))
                         xmlFileReadoutChanges.Add(LightningAlert.LightningInArea, SystemTime.Now);
@@ -133,7 +133,7 @@ namespace LanleDor.BeltaBex.Service.IO
                                 if (xmlFileReadoutChanges.ContainsKey(LightningAlert.Safe))
                                     logBuilder.AppendFormat(" ACB {0}, FCC {1}",
                                         xmlFileReadoutChanges[LightningAlert.Safe].ToString("MM/dd/yy hh:mm:ss tt"),
-                                        readout.WeatherReadout.FCC);
+                                        readout.WeatherReadout.Fcc);
                                 else
                                     logBuilder.Append(" ACB -");
 

@@ -1,5 +1,5 @@
 using System;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 
 namespace LanleDor.BeltaBex.Service.IO {
 	/// <summary>Worker to manage logging lightning status changes of sensor readouts.</summary>

@@ -4,7 +4,7 @@ namespace LanleDor.BeltaBex.Service.IO
     using System.IO;
     using System.Security;
     using System.Text;
-    using LanleDor.Sensors;
+    using LanleDor.Core.Data;
     using LanleDor.BeltaBex.Core.IO;
 
     /// <summary>

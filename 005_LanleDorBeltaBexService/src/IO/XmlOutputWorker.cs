@@ -6,7 +6,7 @@ namespace LanleDor.BeltaBex.Service.IO
     using System.Linq;
     using System.Threading;
 
-    using LanleDor.Sensors;
+    using LanleDor.Core.Data;
     using LanleDor.BeltaBex.Core.IO;
 
     /// <summary>

@@ -7,7 +7,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using LanleDor.Diagnostics;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 using LanleDor.Math;
 
 namespace LanleDor.BeltaBex.Service.Net

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using LanleDor.Core.Hardware;
+using LanleDor.Diagnostics;
 
 namespace LanleDor.Core.Data
 {
@@ -60,7 +61,7 @@ namespace LanleDor.Core.Data
                         default:
                             // An unknown character is logged rather than thrown, so one bad field
                             // does not stop the rest of the readout being parsed.
-                            ProblemReporting.Log(new ArgumentOutOfRangeException("rangeChar",
+                            ErrorReporting.Report(new ArgumentOutOfRangeException("rangeChar",
                                "Unknown range encountered. Range character " + rangeChar +
                                " not valid."));
 
@@ -92,7 +93,7 @@ namespace LanleDor.Core.Data
                             range = 10;
                             break;
                         default:
-                            ProblemReporting.Log(new ArgumentOutOfRangeException("rangeChar",
+                            ErrorReporting.Report(new ArgumentOutOfRangeException("rangeChar",
                                "Unknown range encountered. Range character " + rangeChar +
                                " not valid."));
 
@@ -122,7 +123,7 @@ namespace LanleDor.Core.Data
                             range = 6;
                             break;
                         default:
-                            ProblemReporting.Log(new ArgumentOutOfRangeException("rangeChar",
+                            ErrorReporting.Report(new ArgumentOutOfRangeException("rangeChar",
                                "Unknown range encountered. Range character " + rangeChar +
                                " not valid."));
 
@@ -158,7 +159,7 @@ namespace LanleDor.Core.Data
                             range = 15;
                             break;
                         default:
-                            ProblemReporting.Log(new ArgumentOutOfRangeException("rangeChar",
+                            ErrorReporting.Report(new ArgumentOutOfRangeException("rangeChar",
                                "Unknown range encountered. Range character " + rangeChar +
                                " not valid."));
 

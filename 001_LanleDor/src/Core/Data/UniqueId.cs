@@ -78,6 +78,13 @@ namespace LanleDor.Core.Data {
     public static bool operator !=(UniqueId val_1, UniqueId val_2) {
         return !(val_1 == val_2);
     }
+
+    /// <summary>
+    /// The readouts and the callers that compare IDs with settings hold the ID as a string.
+    /// </summary>
+    public static implicit operator string(UniqueId uniqueId) {
+        return (object)uniqueId == null ? null : uniqueId.uniqueIdString;
+    }
     #endregion
 
     #region Public Methods

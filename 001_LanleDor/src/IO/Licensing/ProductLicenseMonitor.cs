@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Timers;
 
 using LanleDor.AccountsService.Client;
-using LanleDor.Core;
+using LanleDor.Diagnostics;
 
 namespace LanleDor.IO.Licensing
 {
@@ -37,7 +37,7 @@ namespace LanleDor.IO.Licensing
             }
             catch (Exception ex)
             {
-                ProblemReporting.Log(ex);
+                ErrorReporting.Report(ex);
             }
         }
 

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using LanleDor.Diagnostics;
 using LanleDor.IO;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 
 namespace LanleDor.ArchiveViewer.Data.Repositories
 {
@@ -59,10 +59,10 @@ namespace LanleDor.ArchiveViewer.Data.Repositories
                             // FormatException here.
                             entry.Energy = Convert.ToInt32(string.Concat(DataStringParser.ParseEnergyPolarity(rawText), DataStringParser.ParseEnergyLevel(rawText)));
                             entry.Status = ArchiveEntryHelper.GetStatusString(rawText);
-                            entry.AD = DataStringParser.ParseAD(rawText);
-                            entry.DI = DataStringParser.ParseDI(rawText);
-                            entry.FCC = DataStringParser.ParseFCC(rawText);
-                            entry.LHL = DataStringParser.ParseLHL(rawText);
+                            entry.AD = DataStringParser.ParseAd(rawText);
+                            entry.DI = DataStringParser.ParseDi(rawText);
+                            entry.FCC = DataStringParser.ParseFcc(rawText);
+                            entry.LHL = DataStringParser.ParseLhl(rawText);
                             entry.Time = ArchiveEntryHelper.GetTime(rawText);
                             archiveEntries.Add(entry);
                         }

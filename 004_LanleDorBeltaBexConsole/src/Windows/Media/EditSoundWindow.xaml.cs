@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 using LanleDor.UI.Media;
 using LanleDor.BeltaBex.Core.IO;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 using LanleDor.Net.Mail;
 
 namespace LanleDor.BeltaBex.Service.Mail.Alerts {

@@ -6,7 +6,7 @@ using System.Threading;
 
 using LanleDor.Diagnostics;
 using LanleDor.Net.Mail;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 
 namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 	/// <summary>Worker to send email alerts.</summary>

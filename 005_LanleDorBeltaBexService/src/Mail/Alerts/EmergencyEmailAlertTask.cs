@@ -1,7 +1,7 @@
 using System;
 
-using LanleDor.Sensors;
-using LanleDor.Sensors.Hardware;
+using LanleDor.Core.Data;
+using LanleDor.Core.Hardware;
 using LanleDor.Net.Mail;
 
 namespace LanleDor.BeltaBex.Service.Mail.Alerts {

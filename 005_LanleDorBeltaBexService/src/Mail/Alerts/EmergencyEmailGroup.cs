@@ -1,6 +1,6 @@
 using System;
-using LanleDor.Sensors;
-using LanleDor.Sensors.Hardware;
+using LanleDor.Core.Data;
+using LanleDor.Core.Hardware;
 
 namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 	/// <summary>Email group for EmergencyEmailAlertTask.</summary>

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 
 using LanleDor.Net.Mail;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 
 namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 	/// <summary>Worker to send email alerts based on the status of a LightningAlert.</summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 
 namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 	/// <summary>Email group for LightningEmailAlertTask.</summary>

@@ -1,6 +1,6 @@
 using System;
 using LanleDor.Net.Mail;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 using System.Collections.Generic;
 
 namespace LanleDor.BeltaBex.Service.Mail.Alerts {

@@ -1,6 +1,6 @@
 using System;
 using LanleDor.Net.Mail;
-using LanleDor.Sensors;
+using LanleDor.Core.Data;
 
 namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 	/// <summary>Base class for EmailGroups that contain one sensor.</summary>

@@ -1,8 +1,8 @@
 using System;
 
 using LanleDor.Net.Mail;
-using LanleDor.Sensors;
-using LanleDor.Sensors.Hardware;
+using LanleDor.Core.Data;
+using LanleDor.Core.Hardware;
 
 namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 	/// <summary>Worker to send email alerts based on the test status of readouts.</summary>

@@ -1,0 +1,26 @@
+namespace LanleDor.Core.Data
+{
+    /// <summary>
+    /// The firmware revision of a unit.
+    /// </summary>
+    public class UnitRevision
+    {
+        public UnitRevision(byte major, string minor, string build)
+        {
+            Major = major;
+            Minor = minor;
+            Build = build;
+        }
+
+        public byte Major { get; private set; }
+
+        public string Minor { get; private set; }
+
+        public string Build { get; private set; }
+
+        public override string ToString()
+        {
+            return string.Format("{0}.{1} ({2})", Major, Minor, Build);
+        }
+    } // End Class UnitRevision
+} // End Namespace LanleDor.Core.Data

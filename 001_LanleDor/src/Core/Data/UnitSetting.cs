@@ -1,0 +1,23 @@
+namespace LanleDor.Core.Data
+{
+    /// <summary>
+    /// The firmware setting and the physical switch value of a unit.
+    /// </summary>
+    public class UnitSetting
+    {
+        public UnitSetting(UnitSettingSwitch setting, byte switchValue)
+        {
+            Setting = setting;
+            SwitchValue = switchValue;
+        }
+
+        public UnitSettingSwitch Setting { get; private set; }
+
+        public byte SwitchValue { get; private set; }
+
+        public override string ToString()
+        {
+            return string.Format("{0}/{1}", Setting, SwitchValue);
+        }
+    } // End Class UnitSetting
+} // End Namespace LanleDor.Core.Data

@@ -1,0 +1,4 @@
+namespace LanleDor.IO.Licensing
+{
+    public delegate void LicenseEventHandler(object sender, LicenseEventArgs e);
+}
