@@ -36,7 +36,7 @@ namespace LanleDor.BeltaBex.Console.Windows
         public bool IsFtpEnabled { get { return BeltaBexConfiguration.Default.IsUsingXmlToFtp; } }
 
         /// <summary>
-        /// No control binds to this in the XAML shown; it is read only in InsertSensor to decide
+        /// Bound to the upload check box in the XAML; it is read only in InsertSensor to decide
         /// whether this sensor's ID is added to or removed from the FTP upload list.
         /// </summary>
         public bool IsUploadingXmlToFtp { get; set; }
