@@ -16,7 +16,7 @@ using LanleDor.IO;
 using LanleDor.IO.Diagnostics;
 using LanleDor.IO.Licensing;
 using LanleDor.IO.Services;
-using LanleDor.Net;
+using LanleDor.Communications.Net;
 using LanleDor.BeltaBex.Core.IO;
 using LanleDor.BeltaBex.Core.Media;
 using LanleDor.BeltaBex.DAL;
@@ -112,12 +112,12 @@ namespace LanleDor.BeltaBex.Console.Windows
                         return false;
                     }
 
-                    if (!NetUtils.IsPortValid(this.emailServerPortTextBox.Text))
+                    if (!NetworkHelper.IsPortValid(this.emailServerPortTextBox.Text))
                     {
                         return false;
                     }
 
-                    if (!NetUtils.IsEmailAddressValid(this.emailServerFromAddressTextBox.Text))
+                    if (!NetworkHelper.IsEmailAddressValid(this.emailServerFromAddressTextBox.Text))
                     {
                         return false;
                     }
@@ -1084,13 +1084,13 @@ namespace LanleDor.BeltaBex.Console.Windows
                     return false;
                 }
 
-                if (!NetUtils.IsPortValid(this.emailServerPortTextBox.Text))
+                if (!NetworkHelper.IsPortValid(this.emailServerPortTextBox.Text))
                 {
                     this.DisplayInputError("The port to contact the email server on is invalid.");
                     return false;
                 }
 
-                if (!NetUtils.IsEmailAddressValid(this.emailServerFromAddressTextBox.Text))
+                if (!NetworkHelper.IsEmailAddressValid(this.emailServerFromAddressTextBox.Text))
                 {
                     this.DisplayInputError("The 'From Address' to send alert emails from is invalid.");
                     return false;
@@ -1175,7 +1175,7 @@ namespace LanleDor.BeltaBex.Console.Windows
 
                 if (Uri.IsWellFormedUriString(ftpServerAddress, UriKind.Absolute))
                 {
-                    if (!NetUtils.IsPortValid(this.ftpServerPortTextBox.Text))
+                    if (!NetworkHelper.IsPortValid(this.ftpServerPortTextBox.Text))
                     {
                         this.DisplayInputError(string.Format("The FTP server port must be a value between {0} and {1}.", 1, 65535));
                         return false;

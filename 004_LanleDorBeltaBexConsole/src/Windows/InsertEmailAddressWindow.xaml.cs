@@ -1,7 +1,7 @@
 using System;
 
 using LanleDor.Diagnostics;
-using LanleDor.Net.Mail;
+using LanleDor.Communications.Net;
 using LanleDor.BeltaBex.DAL.Model;
 using LanleDor.BeltaBex.DAL.Repositories;
 using LanleDor.UI;
@@ -37,7 +37,7 @@ namespace LanleDor.BeltaBex.Console.Windows
 
         private bool IsValid()
         {
-            if (!MailHelpers.IsAddressValid(emailAddressTextBox.Text)) {
+            if (!NetworkHelper.IsEmailAddressValid(emailAddressTextBox.Text)) {
                 this.DisplayInputError("The email address supplied is invalid.");
                 return false;
             }

@@ -19,7 +19,7 @@ namespace LanleDor.Communications.Net
         /// <summary>
         /// The maximum port number.
         /// </summary>
-        public const int MaxPortNumber = 65000;
+        public const int MaxPortNumber = 65535;
 
         /// <summary>
         /// Only names ending in one of these listed suffixes, all-lowercase or all-uppercase,
@@ -55,7 +55,7 @@ namespace LanleDor.Communications.Net
         /// </returns>
         public static bool IsPortValid(int port)
         {
-            // Inclusive range 1 to 65000; 0 and ports above 65000 are rejected.
+            // Inclusive range 1 to 65535; 0 is rejected.
             return port >= MinPortNumber && port <= MaxPortNumber;
         }
 

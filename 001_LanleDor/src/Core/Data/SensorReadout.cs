@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.Text;
+using System.Xml.Linq;
 
 namespace LanleDor.Core.Data
 {
@@ -7,6 +10,12 @@ namespace LanleDor.Core.Data
     /// </summary>
     public class SensorReadout
     {
+        /// <summary>
+        /// A readout older than this is expired: the same 25 seconds after which the service marks
+        /// a sensor's XML file as old data.
+        /// </summary>
+        public const int ExpirySeconds = 25;
+
         public SensorReadout(WeatherReadout weatherReadout, UnitReadout unitReadout, string dataString)
         {
             WeatherReadout = weatherReadout;
@@ -28,5 +37,75 @@ namespace LanleDor.Core.Data
         /// The time at which this machine received the reading.
         /// </summary>
         public DateTime ServerTime { get; private set; }
+
+        public bool IsExpired
+        {
+            get { return (DateTime.Now - ServerTime).TotalSeconds > ExpirySeconds; }
+        }
+
+        /// <summary>
+        /// The readout as the tokens of a READING packet: the data string, the display name and the
+        /// server time. Every other field is parsed again from the data string.
+        /// </summary>
+        public string[] Tokenize()
+        {
+            return new[] { DataString, UnitReadout.DisplayName, ServerTime.ToString("o", CultureInfo.InvariantCulture) };
+        }
+
+        /// <summary>
+        /// Rebuilds a readout from the tokens of <see cref="Tokenize"/>; false when they are not
+        /// three, the string is not a valid formalized data string, or the time does not parse.
+        /// </summary>
+        public static bool TryFromTokens(string[] tokens, out SensorReadout readout)
+        {
+            readout = null;
+            DateTime serverTime;
+            if (tokens == null || tokens.Length != 3
+                || !DateTime.TryParseExact(tokens[2], "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out serverTime))
+            {
+                return false;
+            }
+
+            try
+            {
+                readout = SensorReadoutFactory.Create(tokens[0], tokens[1]);
+            }
+            catch (Exception)
+            {
+                // An unformalized string or a field the parser refuses.
+                return false;
+            }
+
+            if (readout != null)
+            {
+                readout.ServerTime = serverTime;
+            }
+
+            return readout != null;
+        }
+
+        /// <summary>
+        /// The XML document of the sensor's web page file: /loadmovie/thordata with the reading,
+        /// localtime (the server time in the current culture, as the old-data marker parses it) and
+        /// isdataold. The declaration names the encoding the caller will write the text in.
+        /// </summary>
+        public string ToXml(Encoding encoding)
+        {
+            var thordata = new XElement("thordata",
+                new XElement("uniqueid", UnitReadout.UniqueID),
+                new XElement("displayname", UnitReadout.DisplayName),
+                new XElement("localtime", ServerTime.ToString()),
+                new XElement("isdataold", IsExpired.ToString()),
+                new XElement("lightningalert", WeatherReadout.LightningAlert.ToString()),
+                new XElement("emergencystate", UnitReadout.EmergencyState.ToString()),
+                new XElement("teststatus", UnitReadout.TestResult.Status.ToString()),
+                new XElement("ad", WeatherReadout.Ad.ToString(CultureInfo.InvariantCulture)),
+                new XElement("di", WeatherReadout.Di.ToString(CultureInfo.InvariantCulture)),
+                new XElement("fcc", WeatherReadout.Fcc.ToString(CultureInfo.InvariantCulture)),
+                new XElement("lhl", WeatherReadout.Lhl.ToString(CultureInfo.InvariantCulture)),
+                new XElement("datastring", DataString));
+            return new XDeclaration("1.0", encoding.WebName, null) + Environment.NewLine
+                + new XElement("loadmovie", thordata);
+        }
     } // End Class SensorReadout
 } // End Namespace LanleDor.Core.Data

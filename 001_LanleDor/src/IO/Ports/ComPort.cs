@@ -131,6 +131,7 @@ namespace LanleDor.IO.Ports
                         {
                             while (!newLineFound)
                             {
+                                readChar = '\0';
                                 if (Kernel32.ReadFile(handle, ref readChar, 1, ref readBytes, 0))
                                 {
                                     Trace.Write(string.Format("Received '{0}'", readChar));

@@ -1,0 +1,14 @@
+using System;
+
+namespace LanleDor.Net
+{
+    public class PacketReceivedEventArgs : EventArgs
+    {
+        public PacketReceivedEventArgs(Packet packet)
+        {
+            Packet = packet;
+        }
+
+        public Packet Packet { get; private set; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace LanleDor.Net
+{
+    /// <summary>
+    /// The receiving side of a <see cref="ChannelDuplexer"/>.
+    /// </summary>
+    public class PacketReceiver
+    {
+        internal PacketReceiver(TcpIpChannel channel)
+        {
+            Channel = channel;
+        }
+
+        public TcpIpChannel Channel { get; private set; }
+    }
+}
