@@ -16,7 +16,18 @@ namespace LanleDor.IO.Licensing
         private bool isIndefinite;
         private string key;
         private DateTime expirationDate = DateTime.Now;
+        private readonly string licenseFilePath;
         protected readonly object Synchronizer = new object();
+
+        /// <summary>
+        /// Loads the key held in the licence file (UTF-16 text), or the default key when there is
+        /// no file.
+        /// </summary>
+        public ProductLicense(string licenseFilePath)
+        {
+            this.licenseFilePath = licenseFilePath;
+            this.Load(File.Exists(licenseFilePath) ? File.ReadAllText(licenseFilePath, Encoding.Unicode) : DefaultKey);
+        }
 
         public static bool IsKeyValid(string key)
         {
@@ -85,6 +96,52 @@ namespace LanleDor.IO.Licensing
             }
         }
 
+        // The grants are read from the key: its second character is a hex digit of feature flags
+        // (1 XML, 2 web clients, 4 XML to FTP, 8 audio alerts) and its sixth the number of sensors.
+        // A licence that is not loaded or has expired grants no feature and one sensor, the one
+        // an expired licence keeps enabled.
+        public bool IsXmlAllowed
+        {
+            get { return this.IsFeatureAllowed(1); }
+        }
+
+        public bool IsWebClientsAllowed
+        {
+            get { return this.IsFeatureAllowed(2); }
+        }
+
+        public bool IsXmlToFtpAllowed
+        {
+            get { return this.IsFeatureAllowed(4); }
+        }
+
+        public bool IsAudioAlertsAllowed
+        {
+            get { return this.IsFeatureAllowed(8); }
+        }
+
+        public int SensorsAllowed
+        {
+            get { return this.IsGranting ? System.Math.Max(1, this.GetKeyDigit(5)) : 1; }
+        }
+
+        private bool IsGranting
+        {
+            get { return this.isLoaded && !this.IsExpired; }
+        }
+
+        private bool IsFeatureAllowed(int flag)
+        {
+            return this.IsGranting && (this.GetKeyDigit(1) & flag) != 0;
+        }
+
+        private int GetKeyDigit(int index)
+        {
+            int digit;
+            int.TryParse(this.key[index].ToString(), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out digit);
+            return digit;
+        }
+
         public DateTime ExpirationDate
         {
             get { return this.expirationDate; }
@@ -99,9 +156,13 @@ namespace LanleDor.IO.Licensing
             this.isLoaded = true;
         }
 
+        /// <summary>
+        /// Loads the new key and writes it to the licence file.
+        /// </summary>
         public virtual void ChangeKey(string newKey)
         {
             this.Load(newKey);
+            File.WriteAllText(this.licenseFilePath, newKey, Encoding.Unicode);
         }
 
         protected virtual void FromKey(string key)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Timers;
 
-using LanleDor.AccountsService.Client;
 using LanleDor.Diagnostics;
 
 namespace LanleDor.IO.Licensing
@@ -73,8 +72,7 @@ namespace LanleDor.IO.Licensing
         public static bool RenewLicense()
         {
             bool wasRenewed = false;
-            AccountsService.Client.AccountsService service = new AccountsService.Client.AccountsService();
-            string key = service.GetLicenseKey(new Guid(AutoRenewalAccountID));
+            string key = LicenseService.GetLicenseKey(new Guid(AutoRenewalAccountID));
 
             if (!string.IsNullOrEmpty(key) && (key != License.Key))
             {
@@ -122,6 +120,12 @@ namespace LanleDor.IO.Licensing
             {
                 return (License.IsExpired || License.IsAtWarningInterval);
             }
+        }
+
+        public static LicenseService LicenseService
+        {
+            get;
+            set;
         }
 
         public static bool AutoRenew
