@@ -54,10 +54,9 @@ namespace LanleDor.ArchiveViewer.Data.Repositories
                             didReadEntries = true;
 
                             entry.ArchiveFilePath = archiveFilePath;
-                            // Polarity and level are joined as text before conversion, so "-" and
-                            // "120" give -120. An empty or non-numeric result throws
-                            // FormatException here.
-                            entry.Energy = Convert.ToInt32(string.Concat(DataStringParser.ParseEnergyPolarity(rawText), DataStringParser.ParseEnergyLevel(rawText)));
+                            // The polarity gives the sign of the level, so a negative polarity and
+                            // 120 give -120.
+                            entry.Energy = (DataStringParser.ParseEnergyPolarity(rawText) == EnergyPolarity.Negative ? -1 : 1) * DataStringParser.ParseEnergyLevel(rawText);
                             entry.Status = ArchiveEntryHelper.GetStatusString(rawText);
                             entry.AD = DataStringParser.ParseAd(rawText);
                             entry.DI = DataStringParser.ParseDi(rawText);

@@ -34,6 +34,13 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
             this.OpenCommand = new ActionCommand(this.OpenAsync);
             this.PrintPreviewCommand = new ActionCommand(this.PrintPreview);
             this.ExportToCsvCommand = new ActionCommand(this.ExportToCsv);
+
+            // The console starts the viewer with an archive file path as the first argument.
+            string[] arguments = System.Environment.GetCommandLineArgs();
+            if (arguments.Length > 1)
+            {
+                this.Open(arguments[1]);
+            }
         }
 
         /// <summary>
@@ -49,11 +56,7 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
 
                 if (result == true)
                 {
-                    Thread openThread = new Thread(new ParameterizedThreadStart(this.LoadArchive));
-                    // The loader runs on its own STA thread so the UI thread stays responsive
-                    // while the file is read.
-                    openThread.SetApartmentState(ApartmentState.STA);
-                    openThread.Start(openFileDialog.FileName);
+                    this.Open(openFileDialog.FileName);
                 }
             }
             catch (FileNotFoundException fnfe)
@@ -64,6 +67,15 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
             {
                 ErrorReporting.GetResponse(exception, false, true, "Archiving", "Blocker");
             }
+        }
+
+        private void Open(string filePath)
+        {
+            Thread openThread = new Thread(new ParameterizedThreadStart(this.LoadArchive));
+            // The loader runs on its own STA thread so the UI thread stays responsive
+            // while the file is read.
+            openThread.SetApartmentState(ApartmentState.STA);
+            openThread.Start(filePath);
         }
 
         private void LoadArchive(Object obj)
