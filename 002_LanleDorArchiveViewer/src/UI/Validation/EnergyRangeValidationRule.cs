@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Controls;
 using LanleDor.ArchiveViewer.Data;
+using LanleDor.Collections;
 using LanleDor.Diagnostics;
 
 namespace LanleDor.ArchiveViewer.UI.Validation

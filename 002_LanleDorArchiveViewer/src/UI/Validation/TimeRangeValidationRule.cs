@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows.Controls;
 using LanleDor.ArchiveViewer.Data;
 using LanleDor.ArchiveViewer.Data.Filtering;
+using LanleDor.Collections;
 using LanleDor.Diagnostics;
 
 namespace LanleDor.ArchiveViewer.UI.Validation

@@ -1,6 +1,7 @@
 namespace LanleDor.ArchiveViewer.UI.ViewModels
 {
     using System.Windows.Input;
+    using LanleDor.IO;
     using LanleDor.UI;
     using LanleDor.UI.Input;
 
