@@ -13,7 +13,7 @@ namespace LanleDor.Data
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             long length = System.Convert.ToInt64(value, culture);
-            return "KB".Equals(parameter) ? (object)(long)Math.Ceiling(length / 1024.0) : length;
+            return "KB".Equals(parameter) ? (object)(long)System.Math.Ceiling(length / 1024.0) : length;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
