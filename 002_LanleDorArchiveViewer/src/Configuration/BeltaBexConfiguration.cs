@@ -69,7 +69,7 @@ namespace LanleDor.ArchiveViewer.Configuration
         {
             get
             {
-                const string configurationFileName = "LanleDor\\BeltaBex 3.0\\beltabex.ini";
+                const string configurationFileName = "LanleDor\\BeltaBex\\beltabex.ini";
                 string commonApplicationDataPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
                 return Path.Combine(commonApplicationDataPath, configurationFileName);
             }

@@ -1,0 +1,12 @@
+namespace LanleDor.BeltaBex.DAL.Model
+{
+    public class EmailAddress
+    {
+        public string AddressString { get; set; }
+
+        public override string ToString()
+        {
+            return AddressString;
+        }
+    }
+}
