@@ -4,8 +4,7 @@ using LanleDor.Core.Data;
 namespace LanleDor.UI.Media
 {
     /// <summary>
-    /// A sound played for one lightning alert level. It lives in the LanleDor assembly because the
-    /// shared settings, which the service also loads, hold one for each level.
+    /// The sound played for one lightning alert level, as kept in the BeltaBex settings.
     /// </summary>
     public class AlertSound
     {
@@ -17,6 +16,9 @@ namespace LanleDor.UI.Media
 
         public bool RepeatIndefinitely { get; set; }
 
+        /// <summary>
+        /// The sound file, or null when none is chosen.
+        /// </summary>
         public Uri SoundFileUri { get; set; }
     }
 }
