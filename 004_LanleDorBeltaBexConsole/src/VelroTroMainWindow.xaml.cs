@@ -26,7 +26,6 @@ using LanleDor.BeltaBex.Console.Windows;
 using LanleDor.BeltaBex.DAL.Repositories;
 using LanleDor.BeltaBex.DAL.Model;
 using LanleDor.BeltaBex.Core.IO;
-using LanleDor.BeltaBex.Core.Net;
 using LanleDor.BeltaBex.Console.Controls;
 using LanleDor.BeltaBex.Console.Updating;
 using Environment = LanleDor.IO.Environment;
@@ -554,7 +553,7 @@ namespace LanleDor.BeltaBex.Console
             {
                 if (alertSoundController.IsEnabled)
                 {
-                    var emergencyState = EmergencyState.AllClear;
+                    var emergencyState = EmergencyState.None;
                     var stormAlert = default(LightningAlert);
 
                     lock (sensorsListBox.Items)
@@ -575,8 +574,8 @@ namespace LanleDor.BeltaBex.Console
 
                     // An emergency on any sensor outranks every lightning level. Example: one card
                     // in Set and another at AllClear still plays RedAlert.
-                    if ((emergencyState & EmergencyState.Set) == EmergencyState.Set ||
-                        (emergencyState & EmergencyState.Tbd) == EmergencyState.Tbd)
+                    if ((emergencyState & EmergencyState.UnitAlert) == EmergencyState.UnitAlert ||
+                        (emergencyState & EmergencyState.ForcedAlert) == EmergencyState.ForcedAlert)
                     {
                         alertToPlay = LightningAlert.RedAlert;
                     }
@@ -1352,10 +1351,10 @@ namespace LanleDor.BeltaBex.Console
         {
             switch (BeltaBexConfiguration.Default.UpdateCheckOption)
             {
-                case UpdateCheckOption.Auto:
+                case UpdateCheckOption.UpdateAtHour:
                     this.updateMonitor.Start();
                     break;
-                case UpdateCheckOption.OnStartup:
+                case UpdateCheckOption.UpdateAtStartup:
                     this.updateMonitor.Stop();
 
                     // Called from the startup thread during load, so the blocking wait does not
@@ -1707,11 +1706,11 @@ namespace LanleDor.BeltaBex.Console
 					case ViewOption.Emergency:
                         switch (card.Readout.UnitReadout.EmergencyState)
                         {
-                            case EmergencyState.AllClear:
+                            case EmergencyState.None:
                                 card.Visibility = (!(bool)(criteria)) ? Visibility.Visible : Visibility.Collapsed;
                                 break;
-                            case EmergencyState.Tbd:
-                            case EmergencyState.Set:
+                            case EmergencyState.ForcedAlert:
+                            case EmergencyState.UnitAlert:
                                 card.Visibility = ((bool)(criteria)) ? Visibility.Visible : Visibility.Collapsed;
                                 break;
                         }

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 using LanleDor.IO;
+using Environment = System.Environment;
 
 namespace LanleDor.BeltaBex.Console.Configuration
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using LanleDor.BeltaBex.Core.Configuration;
-using LanleDor.BeltaBex.Core.dalBeltaBex;
 using LanleDor.Core.Data;
 using LanleDor.Core.Hardware;
 using LanleDor.UI;
@@ -45,7 +43,7 @@ namespace LanleDor.BeltaBex.Console.Controls
             this.DataContext = this;
             
             // Default value
-            LastKnownLightningAlertLevel = LightningAlert.NONE;
+            LastKnownLightningAlertLevel = LightningAlert.Unknown;
             
             // Each card owns one timer for its lifetime, and the handler is attached once here.
             doubleClickTimer.Elapsed += new ElapsedEventHandler(doubleClickTimer_Elapsed);
@@ -132,7 +130,7 @@ namespace LanleDor.BeltaBex.Console.Controls
             RefreshTimeStamp();
             // A real alert colour takes precedence over the test state; the test state, including
             // a failed self-test, is only shown when the alert is NONE.
-            if (readout.WeatherReadout.LightningAlert != LightningAlert.NONE) RefreshLightningAlertState();
+            if (readout.WeatherReadout.LightningAlert != LightningAlert.Unknown) RefreshLightningAlertState();
             else RefreshTestState();
             RefreshEmergencyAlertState();
         }
@@ -158,7 +156,7 @@ namespace LanleDor.BeltaBex.Console.Controls
             }
 
             // Every state other than OK shows the indicator.
-            emergencyIndicatorImage.Visibility = Readout.UnitReadout.EmergencyState == EmergencyState.OK
+            emergencyIndicatorImage.Visibility = Readout.UnitReadout.EmergencyState == EmergencyState.None
                 ? Visibility.Collapsed
                 : Visibility.Visible;
         }
@@ -175,25 +173,25 @@ namespace LanleDor.BeltaBex.Console.Controls
             }
 
             // Only set known lightning alerts to last known
-            if (Readout.WeatherReadout.LightningAlert != LightningAlert.NONE)
+            if (Readout.WeatherReadout.LightningAlert != LightningAlert.Unknown)
                 LastKnownLightningAlertLevel = Readout.WeatherReadout.LightningAlert;
 
             // NONE has no case here, so the existing background is kept.
             switch (Readout.WeatherReadout.LightningAlert)
             {
-                case LightningAlert.GREEN:
+                case LightningAlert.AllClear:
                     border.Background = LanleDorBrushes.Solid.AllClear;
                     break;
 
-                case LightningAlert.YELLOW:
+                case LightningAlert.Caution:
                     border.Background = LanleDorBrushes.Solid.Caution;
                     break;
 
-                case LightningAlert.ORANGE:
+                case LightningAlert.Warning:
                     border.Background = LanleDorBrushes.Solid.Warning;
                     break;
 
-                case LightningAlert.RED:
+                case LightningAlert.RedAlert:
                     border.Background = LanleDorBrushes.Solid.RedAlert;
                     break;
             }
@@ -225,7 +223,7 @@ namespace LanleDor.BeltaBex.Console.Controls
                     contactSupportImageButton.Visibility = Visibility.Collapsed;
                     break;
 
-                case TestStatus.Testing:
+                case TestStatus.InProgress:
                     contactSupportImageButton.Visibility = Visibility.Collapsed;
                     border.Background = LanleDorBrushes.Solid.Testing;
                     break;
@@ -238,7 +236,7 @@ namespace LanleDor.BeltaBex.Console.Controls
         /// </summary>
         public bool EnsureDataOld()
         {
-            if (Readout != null && Readout.IsExpired && Readout.UnitReadout.TestResult.Status != TestStatus.Testing)
+            if (Readout != null && Readout.IsExpired && Readout.UnitReadout.TestResult.Status != TestStatus.InProgress)
             {
                 border.Background = LanleDorBrushes.Solid.DataOld;
                 return true;

@@ -28,7 +28,7 @@ using LanleDor.BeltaBex.Console.Windows.Media;
 using LanleDor.Updating;
 using LanleDor.UI;
 using LanleDor;
-using LanleDor.BeltaBex.Core.Net;
+using Environment = System.Environment;
 
 namespace LanleDor.BeltaBex.Console.Windows
 {

@@ -152,11 +152,11 @@ namespace LanleDor.BeltaBex.Console.Windows
                 EmailSensorGroupRepository repository = new EmailSensorGroupRepository();
                 EditEmailSensorGroupEmailOptionsWindow window = new EditEmailSensorGroupEmailOptionsWindow();
 
-                window.ConfiguredOptions = repository.GetEmailOptions(groupName) ?? new EmailSensorGroupEmailOptions() { EmailSensorGroupName = groupName };
+                window.ConfiguredOptions = repository.GetGroup(groupName).EmailOptions ?? new EmailSensorGroupEmailOptions() { EmailSensorGroupName = groupName };
 
                 if (window.ShowModal())
                 {
-                    repository.SaveEmailOptions(window.ConfiguredOptions);
+                    repository.SaveOptions(window.ConfiguredOptions);
                 }
             }
         }

@@ -194,8 +194,8 @@ namespace LanleDor.BeltaBex.Console.Windows
 			}
 
 			if (IsSendExistingMessageSelected) {
-				message.Subject = SelectedEmailMessage.Subject;
-				message.Body = SelectedEmailMessage.Message;
+				message.Subject = SelectedEmailMessage.CustomSubject;
+				message.Body = SelectedEmailMessage.MessageBody;
 			} else if (IsSendCustomMessageSelected) {
 				// The custom text supplies only the body. The subject is built from the broadcast
 				// target.

@@ -114,15 +114,15 @@ namespace LanleDor.BeltaBex.Console.Windows
                 switch (lightningStatusComboBox.SelectedIndex)
                 {
                     case 0:
-                        return LightningAlert.Level1;
+                        return LightningAlert.AllClear;
                     case 1:
-                        return LightningAlert.Level2;
+                        return LightningAlert.Caution;
                     case 2:
-                        return LightningAlert.Level3;
+                        return LightningAlert.Warning;
                     case 3:
-                        return LightningAlert.Level4;
+                        return LightningAlert.RedAlert;
                     default:
-                        return LightningAlert.None;
+                        return LightningAlert.Unknown;
                 }
             }
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using LanleDor.Core.Hardware;
 
 namespace LanleDor.Core.Data
@@ -37,5 +38,13 @@ namespace LanleDor.Core.Data
         public bool IsAtMiningSite { get; set; }
 
         public string DisplayName { get; set; }
+
+        /// <summary>
+        /// A display name holds letters, digits, spaces and apostrophes, with at least one letter or digit.
+        /// </summary>
+        public static bool IsDisplayNameValid(string displayName)
+        {
+            return displayName != null && Regex.IsMatch(displayName, @"^[A-Za-z0-9' ]*[A-Za-z0-9][A-Za-z0-9' ]*$");
+        }
     } // End Class UnitReadout
 } // End Namespace LanleDor.Core.Data
