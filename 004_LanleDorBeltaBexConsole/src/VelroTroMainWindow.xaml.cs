@@ -224,6 +224,11 @@ namespace LanleDor.BeltaBex.Console
             this.DisplaySortWindow();
         }
 
+        private void searchButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.DisplaySearchWindow();
+        }
+
 		private void launchArchiveViewerButton_Click(object sender, RoutedEventArgs e)
 		{
             try
@@ -1838,6 +1843,28 @@ namespace LanleDor.BeltaBex.Console
 			if (window.ShowModal())
 			{
 				this.SortSensors();
+			}
+		}
+
+		private void DisplaySearchWindow()
+		{
+			var window = new SearchForSensorWindow();
+
+			if (window.ShowModal())
+			{
+				var card = this.FindSensorCard(window.SearchOption, window.SearchValue);
+
+				if (card == null)
+				{
+					MessageBox.Show("No sensor matches the search.", "Sensor Not Found", MessageBoxButton.OK, MessageBoxImage.Information);
+					return;
+				}
+				this.sensorsListBox.SelectedItem = card;
+				this.sensorsListBox.ScrollIntoView(card);
+				if (window.OpenDetailsViewOnFind)
+				{
+					this.ShowSensorDetailsWindow(card.UniqueID, card.DisplayName, card.Readout);
+				}
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             InitializeComponent();
 
-            this.DataContext = this;
+            this.Loaded += (s, e) => this.DataContext = this;
         }
 
         private void okButton_Click(object sender, RoutedEventArgs e)

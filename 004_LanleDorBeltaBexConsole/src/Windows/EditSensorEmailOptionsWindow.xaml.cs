@@ -20,7 +20,7 @@ namespace LanleDor.BeltaBex.Console.Windows
         public EditSensorEmailOptionsWindow()
         {
             this.InitializeComponent();
-            DataContext = this;
+            Loaded += (s, e) => DataContext = this;
         }
 
         private void okButton_Click(object sender, RoutedEventArgs e)

@@ -21,8 +21,8 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             this.InitializeComponent();
             // The combo boxes bind to the Available properties of this window, so DataContext must
-            // be the window itself.
-            DataContext = this;
+            // be the window itself; it is set once loaded, after the caller has set ConfiguredOptions.
+            Loaded += (s, e) => DataContext = this;
         }
 
         private void okButton_Click(object sender, RoutedEventArgs e)

@@ -107,17 +107,17 @@ namespace LanleDor.BeltaBex.Console.Windows
 
 		private void DeleteSelectedEmailMessage()
 		{
-			string groupName;
-			ArchiveGroupRepository archiveGroupRepository;
+			string messageName;
+			EmailMessageRepository messageRepository;
 
 			// Nothing is deleted unless an item is selected and the user answers Yes.
 			if (messageListBox.IsItemSelected() &&
 				MessageBox.Show("Are you sure you wish to delete this message? This action cannot be undone.",
 				                "Delete Group", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
 			{
-				groupName = (string)messageListBox.SelectedValue;
-				archiveGroupRepository = new ArchiveGroupRepository();
-				archiveGroupRepository.DeleteGroup(groupName);
+				messageName = (string)messageListBox.SelectedValue;
+				messageRepository = new EmailMessageRepository();
+				messageRepository.DeleteMessage(messageName);
 
 				OnPropertyChanged(new PropertyChangedEventArgs("EmailMessages"));
 				// The deleted name is no longer in the reloaded list, so the selection moves to

@@ -194,7 +194,7 @@ namespace LanleDor.BeltaBex.Console.Windows
 			}
 
 			if (IsSendExistingMessageSelected) {
-				message.Subject = SelectedEmailMessage.CustomSubject;
+				message.Subject = SelectedEmailMessage.UseCustomSubject ? SelectedEmailMessage.CustomSubject : (IsSetToAll ? "Emergency Broadcast Started." : "Emergency Broadcast for " + BroadcastToUniqueID + " Started.");
 				message.Body = SelectedEmailMessage.MessageBody;
 			} else if (IsSendCustomMessageSelected) {
 				// The custom text supplies only the body. The subject is built from the broadcast

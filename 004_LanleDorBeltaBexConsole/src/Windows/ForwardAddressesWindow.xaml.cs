@@ -10,10 +10,10 @@ namespace LanleDor.BeltaBex.Console.Windows
 		public ForwardAddressesWindow(List<string> addresses)
 		{
 			InitializeComponent();
-			DataContext = this;
 			// The caller's list is copied, so it stays unchanged until the caller reads Addresses
 			// after OK.
 			Addresses = new ObservableCollection<string>(addresses);
+			DataContext = this;
 		}
 
 		public ObservableCollection<string> Addresses { get; private set; }

@@ -235,7 +235,7 @@ namespace LanleDor.BeltaBex.Console.Windows
 
             if (Sensor.TestPassSensorEmailOptions != null)
             {
-                new TestFailSensorEmailOptionsRepository().InsertOptions(Sensor.TestPassSensorEmailOptions);
+                new TestPassSensorEmailOptionsRepository().InsertOptions(Sensor.TestPassSensorEmailOptions);
             }
             if (Sensor.TestFailSensorEmailOptions != null)
             {
