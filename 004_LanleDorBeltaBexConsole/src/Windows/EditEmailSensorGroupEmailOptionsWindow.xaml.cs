@@ -23,6 +23,8 @@ namespace LanleDor.BeltaBex.Console.Windows
             // The window stays open until the selections are valid.
             if (IsValid())
             {
+                // The options are written only when the dialog is confirmed; Cancel leaves them as they were.
+                foreach (var binding in System.Windows.Data.BindingOperations.GetSourceUpdatingBindings(this)) binding.UpdateSource();
                 this.DialogResult = true;
             }
         }

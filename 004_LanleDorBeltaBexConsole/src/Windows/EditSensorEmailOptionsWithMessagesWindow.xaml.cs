@@ -29,6 +29,8 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             if (IsValid())
             {
+                // The options are written only when the dialog is confirmed; Cancel leaves them as they were.
+                foreach (var binding in System.Windows.Data.BindingOperations.GetSourceUpdatingBindings(this)) binding.UpdateSource();
                 DialogResult = true;
             }
         }
