@@ -4,6 +4,7 @@ using LanleDor.IO.Diagnostics;
 using LanleDor.BeltaBex.DAL.Migrations;
 using System;
 using System.IO;
+using Environment = System.Environment;
 
 namespace LanleDor.BeltaBex.Service
 {

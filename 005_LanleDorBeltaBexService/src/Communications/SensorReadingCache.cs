@@ -82,11 +82,11 @@ namespace LanleDor.BeltaBex.Service.Communications
             if (parsedSensor != null)
                 parsedDisplayName = parsedSensor.DisplayName;
 
-            formalizationParams.UniqueID = parsedUniqueID;
+            formalizationParams.UniqueId = new UniqueId(parsedUniqueID);
             formalizationParams.IsInEmergency =
                 this.uniqueIDsInForcedEmergency.Contains(parsedUniqueID);
             // Is there an override UniqueID
-            formalizationParams.OverrideUniqueID = (overrideUniqueID != null);
+            formalizationParams.OverrideUniqueId = (overrideUniqueID != null);
 
             return SensorReadoutFactory.Create(SensorReadoutFactory.FormalizeDataString(dataString, formalizationParams), parsedDisplayName);
         }

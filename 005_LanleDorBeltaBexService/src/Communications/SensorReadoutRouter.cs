@@ -63,7 +63,7 @@ namespace LanleDor.BeltaBex.Service.Communications
         /// Handles receiver_StringReceived events by checking if the given string is valid. The string is then
         /// processed and routed to the output managers if it is deemed valid.
         /// </summary>
-        private void receiver_StringReceived(object sender, StringReceivedEventArgs e)
+        internal void receiver_StringReceived(object sender, StringReceivedEventArgs e)
         {
             // Handles one string at a time, so the cache sees readouts in the order they arrive.
             lock (this.Synchronizer)
@@ -210,7 +210,7 @@ namespace LanleDor.BeltaBex.Service.Communications
             }
         }
 
-        private void DispatchPacket(ChannelDuplexer duplexer, Packet packet)
+        internal void DispatchPacket(ChannelDuplexer duplexer, Packet packet)
         {
             if (packet.Header == "REQUEST")
             {
@@ -227,25 +227,13 @@ namespace LanleDor.BeltaBex.Service.Communications
                 }
                 else if (packet.Description == "SET EMERGENCY")
                 {
-                    Packet reply = new Packet
-                    {
-                        Header = "REPLY",
-                        Description = "EMERGENCY STATE",
-                        Contents = new string[] { this.Cache.IsEmergencyForced.ToString() }
-                    };
-
                     // Contents must hold at least one entry; an ID that fails validation changes
-                    // nothing but is still echoed.
+                    // nothing but the state is still answered.
                     if (packet.Contents[0] == "ALL")
                         this.Cache.SetEmergencyStateForAll(true);
                     else if (UniqueId.IsValid(packet.Contents[0]))
                         this.Cache.SetEmergencyState(packet.Contents[0], true);
 
-                    // The request packet is sent back rather than the reply built above.
-                    duplexer.Transmitter.Resume(packet);
-                }
-                else if (packet.Description == "UNSET EMERGENCY")
-                {
                     Packet reply = new Packet
                     {
                         Header = "REPLY",
@@ -253,12 +241,23 @@ namespace LanleDor.BeltaBex.Service.Communications
                         Contents = new string[] { this.Cache.IsEmergencyForced.ToString() }
                     };
 
+                    duplexer.Transmitter.Resume(reply);
+                }
+                else if (packet.Description == "UNSET EMERGENCY")
+                {
                     if (packet.Contents[0] == "ALL")
                         this.Cache.SetEmergencyStateForAll(false);
                     else if (UniqueId.IsValid(packet.Contents[0]))
                         this.Cache.SetEmergencyState(packet.Contents[0], false);
 
-                    duplexer.Transmitter.Resume(packet);
+                    Packet reply = new Packet
+                    {
+                        Header = "REPLY",
+                        Description = "EMERGENCY STATE",
+                        Contents = new string[] { this.Cache.IsEmergencyForced.ToString() }
+                    };
+
+                    duplexer.Transmitter.Resume(reply);
                 }
             }
         }

@@ -57,7 +57,7 @@ namespace LanleDor.BeltaBex.Service.IO
                 throw new ArgumentNullException("readout");
 
             // Readouts taken during a test are ignored so they never open or close a storm.
-            if (readout.UnitReadout.TestResult.Status == TestStatus.Test)
+            if (readout.UnitReadout.TestResult.Status == TestStatus.InProgress)
                 return;
 
             if (FoldersDictionary.ContainsKey(readout.UnitReadout.UniqueID))
@@ -69,30 +69,30 @@ namespace LanleDor.BeltaBex.Service.IO
                 // level do not move it.
                 Dictionary<LightningAlert, DateTime> xmlFileReadoutChanges = changesDictionary[readout.UnitReadout.UniqueID];
 
-                // Warning is checked before the distance test, so a warning readout with a
-                // distance above zero is recorded only as a warning.
-                if (readout.WeatherReadout.LightningAlert == LightningAlert.Warning)
+                // Red alert is checked before the distance test, so a red alert readout with a
+                // distance above zero is recorded only as a red alert.
+                if (readout.WeatherReadout.LightningAlert == LightningAlert.RedAlert)
+                {
+                    if (!xmlFileReadoutChanges.ContainsKey(LightningAlert.RedAlert))
+                        xmlFileReadoutChanges.Add(LightningAlert.RedAlert, SystemTime.Now);
+                    return;
+                }
+                else if (readout.WeatherReadout.Ad > 0)
                 {
                     if (!xmlFileReadoutChanges.ContainsKey(LightningAlert.Warning))
                         xmlFileReadoutChanges.Add(LightningAlert.Warning, SystemTime.Now);
                     return;
                 }
-                else if (readout.WeatherReadout.Ad > 0)
+                else if (readout.WeatherReadout.LightningAlert == LightningAlert.AllClear)
                 {
-                    if (!xmlFileReadoutChanges.ContainsKey(LightningAlert.LightningInArea))
-                        xmlFileReadoutChanges.Add(LightningAlert.LightningInArea, SystemTime.Now);
-                    return;
-                }
-                else if (readout.WeatherReadout.LightningAlert == LightningAlert.Safe)
-                {
-                    // A safe readout closes a storm only when a warning or lightning-in-area time
+                    // A safe readout closes a storm only when a red alert or lightning-in-area time
                     // is recorded; a safe readout with nothing open writes nothing.
-                    if (xmlFileReadoutChanges.ContainsKey(LightningAlert.LightningInArea) || xmlFileReadoutChanges.ContainsKey(LightningAlert.Warning))
+                    if (xmlFileReadoutChanges.ContainsKey(LightningAlert.Warning) || xmlFileReadoutChanges.ContainsKey(LightningAlert.RedAlert))
                     {
                         // Add would throw on a duplicate key, but the clear in the finally block
-                        // always empties the dictionary after this add, so a Safe key is never
-                        // already present here.
-                        xmlFileReadoutChanges.Add(LightningAlert.Safe, SystemTime.Now);
+                        // always empties the dictionary after this add, so an AllClear key is
+                        // never already present here.
+                        xmlFileReadoutChanges.Add(LightningAlert.AllClear, SystemTime.Now);
 
                         try
                         {
@@ -100,7 +100,7 @@ namespace LanleDor.BeltaBex.Service.IO
 
                             // Files go under storms\yyyy by the time of the safe readout, for
                             // example storms\2024 with the year padded to four digits.
-                            string path = Path.Combine(FoldersDictionary[readout.UnitReadout.UniqueID], string.Format(@"storms\{0:0000}", currentTime.Year));
+                            string path = Path.Combine(FoldersDictionary[readout.UnitReadout.UniqueID], "storms", string.Format("{0:0000}", currentTime.Year));
 
                             Directory.CreateDirectory(path);
                             // One file per sensor per month, for example an ID of AB1234 in March
@@ -117,22 +117,22 @@ namespace LanleDor.BeltaBex.Service.IO
                                 // with a dash in place of any level that was not seen.
                                 logBuilder.Append("[");
 
-                                // LightningInArea (4) - CWB
-                                if (xmlFileReadoutChanges.ContainsKey(LightningAlert.LightningInArea))
-                                    logBuilder.AppendFormat("CWB {0},", xmlFileReadoutChanges[LightningAlert.LightningInArea].ToString("MM/dd/yy hh:mm:ss tt"));
+                                // Warning (4) - CWB
+                                if (xmlFileReadoutChanges.ContainsKey(LightningAlert.Warning))
+                                    logBuilder.AppendFormat("CWB {0},", xmlFileReadoutChanges[LightningAlert.Warning].ToString("MM/dd/yy hh:mm:ss tt"));
                                 else
                                     logBuilder.Append("CWB -,");
 
-                                // Warning (8) - RAB
-                                if (xmlFileReadoutChanges.ContainsKey(LightningAlert.Warning))
-                                    logBuilder.AppendFormat(" RAB {0},", xmlFileReadoutChanges[LightningAlert.Warning].ToString("MM/dd/yy hh:mm:ss tt"));
+                                // RedAlert (8) - RAB
+                                if (xmlFileReadoutChanges.ContainsKey(LightningAlert.RedAlert))
+                                    logBuilder.AppendFormat(" RAB {0},", xmlFileReadoutChanges[LightningAlert.RedAlert].ToString("MM/dd/yy hh:mm:ss tt"));
                                 else
                                     logBuilder.Append(" RAB -,");
 
-                                // Safe (1) - ACB
-                                if (xmlFileReadoutChanges.ContainsKey(LightningAlert.Safe))
+                                // AllClear (1) - ACB
+                                if (xmlFileReadoutChanges.ContainsKey(LightningAlert.AllClear))
                                     logBuilder.AppendFormat(" ACB {0}, FCC {1}",
-                                        xmlFileReadoutChanges[LightningAlert.Safe].ToString("MM/dd/yy hh:mm:ss tt"),
+                                        xmlFileReadoutChanges[LightningAlert.AllClear].ToString("MM/dd/yy hh:mm:ss tt"),
                                         readout.WeatherReadout.Fcc);
                                 else
                                     logBuilder.Append(" ACB -");

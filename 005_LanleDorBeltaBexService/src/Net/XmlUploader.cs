@@ -41,7 +41,7 @@ namespace LanleDor.BeltaBex.Service.Net
 				SensorReadout readout = DataStore.Next();
                 bool isListed = uniqueIds.Any(s => s.Equals(readout.UnitReadout.UniqueID));
                 // Only readouts with some lightning alert from a listed unique ID are uploaded.
-                if(readout.WeatherReadout.LightningAlert != LightningAlert.None && isListed) {
+                if(readout.WeatherReadout.LightningAlert != LightningAlert.Unknown && isListed) {
 				    //Check The Single and Multi Upload Interval
                     SensorReadoutUploadTracker tracker = trackers.FindByUniqueID(readout.UnitReadout.UniqueID.ToString());
                     // A new tracker starts with this readout as LastReadout, so the first readout

@@ -37,7 +37,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 
 			lock (EmailGroups) {
 				foreach (SingleSensorEmailGroup group in EmailGroups) {
-					if (group.Readout.IsExpired) {	// Data Does Indeed Appear To Be Old. 
+					if (group.Readout != null && group.Readout.IsExpired) {	// Data Does Indeed Appear To Be Old. 
 						if (group.IsCurrentTimeOKToSendEmail()) {
 							EmailMessageOptions options = null;
 

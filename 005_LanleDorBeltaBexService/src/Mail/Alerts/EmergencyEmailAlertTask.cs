@@ -48,9 +48,9 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 							else if (group.IsCurrentTimeOKToSendEmail()) {
 								EmailMessageOptions options = null;
 
-								// options stays null unless the state is Active and the group has
+								// options stays null unless the state is an emergency and the group has
 								// an "Emergency" entry.
-								if (group.EmergencyState == EmergencyState.Active &&
+								if (group.EmergencyState != EmergencyState.None &&
 									group.MessageOptions.TryGetValue("Emergency", out options)) {
 									if (options.ActivatedMessage.UseDynamicSubject) {
 										options.ActivatedMessage.Subject = String.Format("{0} at EMERGENCY at {1}", group.Name, DateTime.Now.ToShortTimeString());

@@ -20,14 +20,14 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 
 		/// <summary>Gets the emergency state of all readouts sent to this group.</summary>
 		public EmergencyState EmergencyState {
-			// Active if any stored readout reports Active; None when the group holds no readouts.
+			// The first emergency among the stored readouts; None when there is none or no readouts.
 			get {
 				EmergencyState emergencyState = EmergencyState.None;
 
 				lock (Readouts) {
 					foreach (SensorReadout readout in Readouts) {
-						if (readout.UnitReadout.EmergencyState == EmergencyState.Active) {
-							emergencyState = EmergencyState.Active;
+						if (readout.UnitReadout.EmergencyState != EmergencyState.None) {
+							emergencyState = readout.UnitReadout.EmergencyState;
 							break;
 						}
 					}

@@ -27,7 +27,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
                 SensorReadout readout = DataStore.Next();
                 // Readouts without an alert are dropped before grouping, so each group keeps its
                 // last readout that had an alert for that sensor.
-                if(readout.WeatherReadout.LightningAlert != LightningAlert.None) {
+                if(readout.WeatherReadout.LightningAlert != LightningAlert.Unknown) {
 				    lock (EmailGroups) {
 					    //Find Any Lightning Email Groups That Share The Unique ID
 					    foreach (LightningEmailGroup group in EmailGroups.Where((g) => { return g.HasUniqueID(readout.UnitReadout.UniqueID); })) {

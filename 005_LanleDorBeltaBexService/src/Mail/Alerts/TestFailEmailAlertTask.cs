@@ -34,7 +34,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 							if (group.Readout.UnitReadout.TestResult.Status != TestStatus.Aborted) {	//Don't Care About Aborted
 								if (group.Readout.UnitReadout.TestResult.IsInFailureMode) {
 									if (group.IsCurrentTimeOKToSendEmail()) {
-										// Uses the "Emergency" entry and sends one email per
+										// Uses the "TestFailed" entry and sends one email per
 										// failure, until a result that is not failing and not
 										// aborted clears it.
 										EmailMessageOptions options = null;
@@ -42,7 +42,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 										//Find the required EmailMessageOptions - if found - generate message
 										//Transmit & Store The Message.
 										if (group.ActiveMessageOptions == null &&
-                                            group.MessageOptions.TryGetValue("Emergency", out options)) {
+                                            group.MessageOptions.TryGetValue("TestFailed", out options)) {
 											if (options.ActivatedMessage.UseDynamicSubject) {
 												options.ActivatedMessage.Subject = String.Format("{0} at TEST FAILED at {1}", group.Name, DateTime.Now.ToShortTimeString());
 											}

@@ -1,0 +1,38 @@
+namespace LanleDor.BeltaBex.Service.Net
+{
+    using System.Collections.Generic;
+
+    using LanleDor.Net;
+
+    /// <summary>
+    /// Sends each queued packet to every console that has given the service's credential.
+    /// </summary>
+    public sealed class ConsolePacketWorker : Worker<Packet>
+    {
+        private readonly List<ChannelDuplexer> consoles;
+
+        /// <summary>
+        /// The list is shared with the service, which adds and removes consoles under its lock.
+        /// </summary>
+        public ConsolePacketWorker(List<ChannelDuplexer> consoles)
+        {
+            this.consoles = consoles;
+        }
+
+        protected override void OnRun()
+        {
+            while (!this.DataStore.IsEmpty)
+            {
+                Packet packet = this.DataStore.Next();
+
+                lock (this.consoles)
+                {
+                    foreach (ChannelDuplexer console in this.consoles)
+                        console.Transmitter.Resume(packet);
+                }
+            }
+
+            this.Pause();
+        }
+    }
+}
