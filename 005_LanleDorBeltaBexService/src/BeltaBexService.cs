@@ -77,7 +77,9 @@ namespace LanleDor.BeltaBex.Service
             ProductLicenseMonitor.License = new ProductLicense(Path.Combine(BeltaBexConfiguration.ProgramDataDirectory, "beltabex.lic"));
             ProductLicenseMonitor.AutoRenew = BeltaBexConfiguration.Default.LicenseAutoRenewal;
             ProductLicenseMonitor.AutoRenewalAccountID = BeltaBexConfiguration.Default.LicenseAutoRenewalAccountId;
-            ProductLicenseMonitor.Start(true);
+            // The hourly check renews an expired licence when auto-renewal is set; the console
+            // checks at its own start, so this one does not.
+            ProductLicenseMonitor.Start();
 
             this.listener = new ChannelListener(ParseEndPoint(BeltaBexConfiguration.Default.ClientConnectionsAddress, IPAddress.Loopback, ClientConnectionsPort));
             this.listener.Accepted += this.listener_Accepted;

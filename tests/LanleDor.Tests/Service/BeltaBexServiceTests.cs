@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using LanleDor.BeltaBex.Core.IO;
+using LanleDor.BeltaBex.DAL.Model;
+using LanleDor.BeltaBex.DAL.Repositories;
+using LanleDor.BeltaBex.Service;
+using LanleDor.Core.Data;
+using LanleDor.IO;
+using LanleDor.Net;
+using LanleDor.Tests.BeltaBexCore;
+using Xunit;
+using Environment = System.Environment;
+
+namespace LanleDor.Tests.Service
+{
+    /// <summary>
+    /// Each test starts the service through its own OnStart on settings and a database in a
+    /// temporary folder, with one enabled sensor (AB1234) that has an XML folder, sends it data
+    /// strings by UDP as the stand-in sensor does, and stops it through OnStop.
+    /// </summary>
+    public class BeltaBexServiceTests : TempProgramData, IDisposable
+    {
+        private const string Warning = ";201F431137710A012304240031AB123400";
+        private const string AllClear = ";201F4311377100012301240031AB123400";
+
+        private readonly string xmlFolder;
+        private readonly int udpPort;
+        private readonly int consolePort = FreeTcpPort();
+        private readonly TestService service = new TestService();
+        private readonly List<ChannelDuplexer> clients = new List<ChannelDuplexer>();
+        private bool isStarted;
+
+        public BeltaBexServiceTests()
+        {
+            using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+                udpPort = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+
+            xmlFolder = Path.Combine(Folder, "xml");
+            new SensorRepository().InsertSensor(new Sensor { UniqueID = "AB1234", DisplayName = "North Field", IsEnabled = true, XmlFolderPath = xmlFolder, UseLiveDataFolderForStormLogging = true });
+            var settings = BeltaBexConfiguration.Default;
+            settings.DataReceiveMethod = DataReceptionMethod.UdpPacket;
+            settings.UdpAddress = "127.0.0.1:" + udpPort;
+            settings.ClientConnectionsAddress = "127.0.0.1:" + consolePort;
+            settings.IsUsingEmailNotification = false;
+            settings.IsUsingXmlToFtp = false;
+            settings.Save();
+        }
+
+        [Fact]
+        public void ReadingIsWrittenToTheSensorsXmlFileWhichIsMarkedOldWhenStringsStop()
+        {
+            Start();
+            Send(Warning);
+
+            string file = Path.Combine(xmlFolder, "AB1234.xml");
+            string xml = null;
+            WaitUntil(() => (xml = Read(file)).Contains("<isdataold>False</isdataold>"));
+            Assert.Contains("<lightningalert>Warning</lightningalert>", xml);
+
+            // No more strings arrive; once the file's time is past the threshold the marker,
+            // woken each second, marks it old.
+            new UnicodeFileSystem().Write(Regex.Replace(xml, "<localtime>[^<]*</localtime>", "<localtime>" + DateTime.Now.AddMinutes(-1) + "</localtime>"), file);
+            WaitUntil(() => Read(file).Contains("<isdataold>True</isdataold>"));
+        }
+
+        [Fact]
+        public void WarningThenAllClearSendTheSensorsWarningAndAllClearEmails()
+        {
+            new EmailAddressRepository().InsertAddress(new EmailAddress { AddressString = "crew@site.example" });
+            new EmailAddressGroupRepository().InsertGroup(new EmailAddressGroup { GroupName = "Crew" });
+            new EmailAddressGroupAddressesRepository().AddAddressToGroup("crew@site.example", "Crew");
+            new EmailMessageRepository().InsertMessage(new EmailMessage { MessageName = "Near", MessageBody = "Lightning near the field." });
+            new EmailMessageRepository().InsertMessage(new EmailMessage { MessageName = "Clear", MessageBody = "The storm has passed." });
+            new WarningSensorEmailOptionsRepository().InsertOptions(new SensorEmailOptionsWithMessages
+            {
+                SensorUniqueID = "AB1234", IsEnabled = true, EmailAddressGroupName = "Crew", OnAlertEmailMessageName = "Near", OffAlertEmailMessageName = "Clear"
+            });
+            int smtpPort = FreeTcpPort();
+            var settings = BeltaBexConfiguration.Default;
+            settings.IsUsingEmailNotification = true;
+            settings.MailServerAddress = "127.0.0.1";
+            settings.MailServerPort = smtpPort;
+            settings.MailServerSendAs = "beltabex@site.example";
+            settings.Save();
+
+            var start = new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:" + smtpPort)
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            start.EnvironmentVariables["PYTHONUNBUFFERED"] = "1";
+            var output = new StringBuilder();
+            using (var server = Process.Start(start))
+            {
+                server.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                server.BeginOutputReadLine();
+                try
+                {
+                    WaitUntil(() => { try { using (new TcpClient("127.0.0.1", smtpPort)) return true; } catch (SocketException) { return false; } });
+                    Start();
+                    Send(Warning);
+                    Func<string> mail = () => { lock (output) return output.ToString(); };
+                    WaitUntil(() => mail().Contains("END MESSAGE"));
+                    Send(AllClear);
+                    WaitUntil(() => Regex.Matches(mail(), "END MESSAGE").Count == 2);
+
+                    Assert.Matches("Subject: North Field at WARNING at .*(\\n.*)*Lightning near the field.(\\n.*)*Subject: North Field at ALL CLEAR at .*(\\n.*)*The storm has passed.", mail().Replace("\r", ""));
+                    Assert.Contains("To: crew@site.example", mail());
+                }
+                finally
+                {
+                    server.Kill();
+                    server.WaitForExit(5000);
+                }
+            }
+        }
+
+        [Fact]
+        public void WarningThenAllClearLogOneStormLine()
+        {
+            Start();
+            Send(Warning, AllClear);
+
+            DateTime now = DateTime.Now;
+            string log = Path.Combine(xmlFolder, "storms", now.Year.ToString("0000"), "AB1234-" + now.Month.ToString("00") + ".txt");
+            WaitUntil(() => File.Exists(log) && File.ReadAllText(log).Contains("]"));
+            Assert.Matches(@"^\[CWB [^,-]+, RAB -, ACB [^,-]+, FCC 291\]$", File.ReadAllText(log).Trim());
+        }
+
+        [Fact]
+        public void ConsoleWithTheCredentialGetsAccessReadingsReloadAndTestRunsOthersNothing()
+        {
+            Start();
+            var refused = new BlockingCollection<Packet>();
+            Assert.Equal("False", Connect(refused, "wrong")[0]);
+            var packets = new BlockingCollection<Packet>();
+            string[] access = Connect(packets, "<SERVICE_CHANNEL_CREDENTIAL>");
+            Assert.Equal("True", access[0]);
+            Assert.True(int.Parse(access[2]) > 0);
+
+            // CD5678 is not in the data the service read, so its string is dropped until RELOAD DATA.
+            new SensorRepository().InsertSensor(new Sensor { UniqueID = "CD5678", DisplayName = "South Field", IsEnabled = true });
+            string other = Warning.Replace("AB1234", "CD5678");
+            Send(other, Warning);
+            Assert.Equal("AB1234", Reading(Next(packets, "READING")).UnitReadout.UniqueID);
+            clients[1].Transmitter.Resume(new Packet { Header = "MESSAGE", Description = "RELOAD DATA" });
+            clients[1].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "EMERGENCY STATE" });
+            Next(packets, "EMERGENCY STATE");
+            Send(other);
+            Assert.Equal("CD5678", Reading(Next(packets, "READING")).UnitReadout.UniqueID);
+
+            string previous = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            try
+            {
+                clients[1].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "RUN TEST", Contents = new[] { "Standard Self-Test", "AB1234" } });
+                Assert.Equal(new[] { "Standard Self-Test", "AB1234", "OK" }, Next(packets, "RUN TEST").Contents);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = previous;
+            }
+
+            var statuses = new List<TestStatus>();
+            Packet packet;
+            while ((packet = Next(packets, null)).Description == "READING")
+                statuses.Add(Reading(packet).UnitReadout.TestResult.Status);
+            Assert.Equal("TEST DONE", packet.Description);
+            Assert.Equal(new[] { "AB1234" }, packet.Contents);
+            Assert.Equal(new[] { TestStatus.None, TestStatus.InProgress, TestStatus.InProgress, TestStatus.InProgress, TestStatus.Passed, TestStatus.None }, statuses.ToArray());
+            Assert.Equal(0, refused.Count);
+        }
+
+        [Fact]
+        public void SetEmergencyIsAnsweredWithTheStateAndForcesTheSensorsNextReading()
+        {
+            Start();
+            var packets = new BlockingCollection<Packet>();
+            Connect(packets, "<SERVICE_CHANNEL_CREDENTIAL>");
+
+            clients[0].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "SET EMERGENCY", Contents = new[] { "AB1234" } });
+            Assert.Equal(new[] { "True" }, Next(packets, "EMERGENCY STATE").Contents);
+            Send(Warning);
+            Assert.Equal(EmergencyState.ForcedAlert, Reading(Next(packets, "READING")).UnitReadout.EmergencyState);
+
+            clients[0].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "UNSET EMERGENCY", Contents = new[] { "AB1234" } });
+            Assert.Equal(new[] { "False" }, Next(packets, "EMERGENCY STATE").Contents);
+            Send(Warning);
+            Assert.Equal(EmergencyState.None, Reading(Next(packets, "READING")).UnitReadout.EmergencyState);
+        }
+
+        void IDisposable.Dispose()
+        {
+            foreach (var client in clients)
+                client.Stop();
+            if (isStarted)
+                service.Close();
+            Dispose();
+        }
+
+        private sealed class TestService : BeltaBexService
+        {
+            public void Open() { OnStart(null); }
+
+            public void Close() { OnStop(); }
+        }
+
+        private void Start()
+        {
+            service.Open();
+            isStarted = true;
+        }
+
+        private void Send(params string[] dataStrings)
+        {
+            using (var sensor = new UdpClient())
+            {
+                foreach (string dataString in dataStrings)
+                {
+                    byte[] bytes = Encoding.ASCII.GetBytes(dataString + "\r\n");
+                    sensor.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Loopback, udpPort));
+                    Thread.Sleep(300);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Connects as the console does, answers REQUEST/CREDENTIALS and returns the ACCESS contents.
+        /// </summary>
+        private string[] Connect(BlockingCollection<Packet> packets, string credential)
+        {
+            var client = new ChannelDuplexer(new TcpIpChannel(new IPEndPoint(IPAddress.Loopback, consolePort)), TransmissionMode.ASynchronous);
+            client.PacketReceived += (s, e) => packets.Add(e.Packet);
+            clients.Add(client);
+            client.Start(true);
+            Next(packets, "CREDENTIALS");
+            client.Transmitter.Resume(new Packet { Header = "REPLY", Description = "CREDENTIALS", Contents = new[] { credential } });
+            return Next(packets, "ACCESS").Contents;
+        }
+
+        private static Packet Next(BlockingCollection<Packet> packets, string description)
+        {
+            Packet packet;
+            Assert.True(packets.TryTake(out packet, 10000), "No packet came.");
+            if (description != null)
+                Assert.Equal(description, packet.Description);
+            return packet;
+        }
+
+        private static SensorReadout Reading(Packet packet)
+        {
+            SensorReadout readout;
+            Assert.True(SensorReadout.TryFromTokens(packet.Contents, out readout));
+            return readout;
+        }
+
+        private static string Read(string file)
+        {
+            try
+            {
+                return File.ReadAllText(file, Encoding.Unicode);
+            }
+            catch (IOException)
+            {
+                return string.Empty;
+            }
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < 15, "Timed out.");
+                Thread.Sleep(100);
+            }
+        }
+
+        private static int FreeTcpPort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+    }
+}
