@@ -70,13 +70,10 @@ namespace LanleDor.BeltaBex.Service
 
         protected override void OnStart(string[] args)
         {
+            ProductLicenseMonitor.LicenseService = new LicenseService(AppConfiguration.LicenseRenewalBaseUri);
             lock (this.synchronizer)
                 this.OpenRouter();
 
-            ProductLicenseMonitor.LicenseService = new LicenseService(AppConfiguration.LicenseRenewalBaseUri);
-            ProductLicenseMonitor.License = new ProductLicense(Path.Combine(BeltaBexConfiguration.ProgramDataDirectory, "beltabex.lic"));
-            ProductLicenseMonitor.AutoRenew = BeltaBexConfiguration.Default.LicenseAutoRenewal;
-            ProductLicenseMonitor.AutoRenewalAccountID = BeltaBexConfiguration.Default.LicenseAutoRenewalAccountId;
             // The hourly check renews an expired licence when auto-renewal is set; the console
             // checks at its own start, so this one does not.
             ProductLicenseMonitor.Start();
@@ -112,6 +109,10 @@ namespace LanleDor.BeltaBex.Service
         {
             BeltaBexConfiguration settings = BeltaBexConfiguration.Default;
             settings.Load();
+            // The licence is read again on RELOAD DATA, which the console sends after a new key.
+            ProductLicense license = ProductLicenseMonitor.License = new ProductLicense(Path.Combine(BeltaBexConfiguration.ProgramDataDirectory, "beltabex.lic"));
+            ProductLicenseMonitor.AutoRenew = settings.LicenseAutoRenewal;
+            ProductLicenseMonitor.AutoRenewalAccountID = settings.LicenseAutoRenewalAccountId;
             List<Sensor> sensors = new SensorRepository().GetSensors();
 
             Receiver receiver = settings.DataReceiveMethod == DataReceptionMethod.UdpPacket
@@ -120,7 +121,7 @@ namespace LanleDor.BeltaBex.Service
 
             var readoutOutput = new WorkerOutputManager<SensorReadout>();
 
-            var xmlOutput = new XmlOutputWorker(new OutdatedXmlFileMarker(new UnicodeFileSystem()));
+            var xmlOutput = new XmlOutputWorker(new OutdatedXmlFileMarker(new UnicodeFileSystem())) { IsXmlOutputEnabled = license.IsXmlAllowed };
             foreach (Sensor sensor in sensors.Where(s => !string.IsNullOrEmpty(s.XmlFolderPath)))
                 xmlOutput.Files.Add(new XmlOutputFile(sensor.UniqueID, XmlOutputFile.CreateFilePath(sensor.XmlFolderPath, sensor.UniqueID)));
             readoutOutput.Tasks.Add(xmlOutput);
@@ -129,7 +130,7 @@ namespace LanleDor.BeltaBex.Service
                 .Where(s => s.UseLiveDataFolderForStormLogging && !string.IsNullOrEmpty(s.XmlFolderPath))
                 .ToDictionary(s => s.UniqueID, s => s.XmlFolderPath))));
 
-            if (settings.IsUsingXmlToFtp)
+            if (settings.IsUsingXmlToFtp && license.IsXmlToFtpAllowed)
             {
                 readoutOutput.Tasks.Add(new XmlUploader(settings.FtpServerAddress, settings.FtpServerPort,
                     new NetworkCredential(settings.FtpServerUsername, settings.FtpServerPassword), settings.FtpSensorList.ToArray())

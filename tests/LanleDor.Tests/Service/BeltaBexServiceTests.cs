@@ -13,6 +13,7 @@ using LanleDor.BeltaBex.Core.IO;
 using LanleDor.BeltaBex.DAL.Model;
 using LanleDor.BeltaBex.DAL.Repositories;
 using LanleDor.BeltaBex.Service;
+using LanleDor.BeltaBex.Service.IO;
 using LanleDor.Core.Data;
 using LanleDor.IO;
 using LanleDor.Net;
@@ -56,20 +57,35 @@ namespace LanleDor.Tests.Service
         }
 
         [Fact]
-        public void ReadingIsWrittenToTheSensorsXmlFileWhichIsMarkedOldWhenStringsStop()
+        public void UnderTheDefaultLicenceNoXmlIsWrittenButAStaleFileIsMarkedOld()
         {
+            // The default key is expired and grants no XML output; the marker still runs, woken
+            // each second, and marks the file left from before old.
+            string file = XmlOutputFile.CreateFilePath(xmlFolder, "AB1234");
+            Directory.CreateDirectory(xmlFolder);
+            string stale = SensorReadoutFactory.Create(Warning + ".").ToXml(Encoding.Unicode);
+            new UnicodeFileSystem().Write(Regex.Replace(stale, "<localtime>[^<]*</localtime>", "<localtime>" + DateTime.Now.AddMinutes(-1) + "</localtime>"), file);
             Start();
-            Send(Warning);
+            Send(AllClear);
 
-            string file = Path.Combine(xmlFolder, "AB1234.xml");
-            string xml = null;
-            WaitUntil(() => (xml = Read(file)).Contains("<isdataold>False</isdataold>"));
-            Assert.Contains("<lightningalert>Warning</lightningalert>", xml);
-
-            // No more strings arrive; once the file's time is past the threshold the marker,
-            // woken each second, marks it old.
-            new UnicodeFileSystem().Write(Regex.Replace(xml, "<localtime>[^<]*</localtime>", "<localtime>" + DateTime.Now.AddMinutes(-1) + "</localtime>"), file);
             WaitUntil(() => Read(file).Contains("<isdataold>True</isdataold>"));
+            Assert.Contains("<lightningalert>Warning</lightningalert>", Read(file));
+        }
+
+        [Fact]
+        public void AnEnabledXmlWorkerWritesTheReadingToItsSensorsFile()
+        {
+            string file = XmlOutputFile.CreateFilePath(xmlFolder, "AB1234");
+            var worker = new XmlOutputWorker(new OutdatedXmlFileMarker(new UnicodeFileSystem()));
+            worker.Files.Add(new XmlOutputFile("AB1234", file));
+            var output = new WorkerOutputManager<SensorReadout>();
+            output.Tasks.Add(worker);
+            output.StartAll();
+            output.Output(SensorReadoutFactory.Create(Warning + "."));
+
+            WaitUntil(() => Read(file).Contains("<isdataold>False</isdataold>"));
+            output.StopAll();
+            Assert.Contains("<lightningalert>Warning</lightningalert>", Read(file));
         }
 
         [Fact]
