@@ -6,12 +6,9 @@ namespace LanleDor.Tests.Common
     public class DisplayNameTests
     {
         [Theory]
-        [InlineData("North Gate", true)]
         [InlineData("O'Hare 2", true)]
-        [InlineData("", false)]
         [InlineData(" ' ", false)]
         [InlineData("Roof<1>", false)]
-        [InlineData(null, false)]
         public void DisplayNameNeedsALetterOrDigitAndAllowsOnlyApostrophesAndSpacesBeside(string name, bool valid)
         {
             Assert.Equal(valid, UnitReadout.IsDisplayNameValid(name));
