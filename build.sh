@@ -9,7 +9,7 @@ if ! dotnet build LanleDor.sln -c Debug -nologo -v q; then
   echo "0 passed, 1 failed"; exit 1
 fi
 
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+runner=$(ls ~/.nuget/packages/xunit.runner.console/*/tools/net48/xunit.console.exe | tail -1)
 out=$(mktemp)
 mono "$runner" tests/LanleDor.Tests/bin/Debug/net48/LanleDor.Tests.dll -noshadow -parallel none 2>&1 | tee "$out"
 summary=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" "$out" | tail -1)

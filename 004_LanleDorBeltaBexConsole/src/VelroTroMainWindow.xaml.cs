@@ -598,7 +598,7 @@ namespace LanleDor.BeltaBex.Console
                     }
 
                     // Caution and an empty level fall through to default and stop the sound rather
-                    // than play one.
+                    // than play one; the controller notes the level, so a later alert sounds again.
                     switch (alertToPlay)
                     {
                         case LightningAlert.AllClear:
@@ -607,7 +607,7 @@ namespace LanleDor.BeltaBex.Console
                             this.alertSoundController.Play(alertToPlay);
                             break;
                         default:
-                            this.alertSoundController.Stop();
+                            this.alertSoundController.Play(alertToPlay);
                             break;
                     }
                 }

@@ -4,7 +4,7 @@
 #
 #   python3 stubs/Sensor/sensor.py 127.0.0.1:5000 ';201F431137710A012304240031AB123400' ...
 #   python3 stubs/Sensor/sensor.py 127.0.0.1:5000 -f strings.txt      (one string a line)
-#   options: -i SECONDS between strings (default 1), -r COUNT to send the whole list COUNT times
+#   option: -i SECONDS between strings (default 1)
 import argparse
 import socket
 import time
@@ -14,7 +14,6 @@ parser.add_argument("address", help="host:port of the service's UDP receiver")
 parser.add_argument("strings", nargs="*", help="data strings to send, in order")
 parser.add_argument("-f", "--file", help="a file with one data string a line")
 parser.add_argument("-i", "--interval", type=float, default=1.0, help="seconds between strings")
-parser.add_argument("-r", "--repeat", type=int, default=1, help="times to send the whole list")
 args = parser.parse_intermixed_args()
 
 strings = list(args.strings)
@@ -24,9 +23,8 @@ if args.file:
 
 host, port = args.address.rsplit(":", 1)
 with socket.socket(socket.AF_INET, socket.SOCK_DGRAM) as sock:
-    for n in range(args.repeat):
-        for i, value in enumerate(strings):
-            if n or i:
-                time.sleep(args.interval)
-            sock.sendto((value + "\r\n").encode("ascii"), (host, int(port)))
-            print(value, flush=True)
+    for i, value in enumerate(strings):
+        if i:
+            time.sleep(args.interval)
+        sock.sendto((value + "\r\n").encode("ascii"), (host, int(port)))
+        print(value, flush=True)

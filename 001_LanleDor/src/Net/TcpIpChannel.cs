@@ -15,7 +15,7 @@ namespace LanleDor.Net
         /// <summary>
         /// The packet size used until the service names its own in its ACCESS reply.
         /// </summary>
-        public const int DefaultPacketSize = 65536;
+        private const int DefaultPacketSize = 65536;
 
         private readonly IPEndPoint endPoint;
         private TcpClient client;

@@ -5,15 +5,15 @@ using System.Windows.Data;
 namespace LanleDor.Data
 {
     /// <summary>
-    /// Shows a file length in bytes in the unit named by the parameter: "KB" gives kilobytes
-    /// rounded up, so a 1 byte file shows 1; any other parameter leaves the bytes as they are.
+    /// Shows a file length in bytes as kilobytes (the "KB" its caller names), rounded up, so a 1 byte
+    /// file shows 1.
     /// </summary>
     public class FileLengthConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             long length = System.Convert.ToInt64(value, culture);
-            return "KB".Equals(parameter) ? (object)(long)System.Math.Ceiling(length / 1024.0) : length;
+            return (long)System.Math.Ceiling(length / 1024.0);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

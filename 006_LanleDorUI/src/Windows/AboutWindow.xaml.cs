@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Navigation;
@@ -35,7 +34,7 @@ namespace LanleDor.UI.Windows
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // The properties are set after the constructor, so the bindings start only now.
-            this.versionTextBlock.Text = "Version " + Assembly.GetEntryAssembly().GetName().Version;
+            this.versionTextBlock.Text = "Version " + LanleDor.IO.Environment.ProductVersion;
             this.DataContext = this;
         }
 

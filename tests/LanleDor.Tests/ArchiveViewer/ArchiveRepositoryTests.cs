@@ -11,10 +11,10 @@ namespace LanleDor.Tests.ArchiveViewer
 {
     public class ArchiveRepositoryTests
     {
-        internal const string Name = "TX1234_03.14.2021_09.05.07 PM.txt";
+        private const string Name = "TX1234_03.14.2021_09.05.07 PM.txt";
 
         // Decoded archive lines: a formalized data string, a space, then the time.
-        internal static readonly string[] Lines =
+        private static readonly string[] Lines =
         {
             ";20078311376105001201020031TX123400. 21:05:07",
             ";201F470108610A010008020031TX123400. 09:12:44 PM",
@@ -29,7 +29,7 @@ namespace LanleDor.Tests.ArchiveViewer
         };
 
         /// <summary>Writes each line obfuscated on its own, as the console's archive does.</summary>
-        internal static string WriteArchive(string name, Encoding encoding, params string[] lines)
+        private static string WriteArchive(string name, Encoding encoding, params string[] lines)
         {
             var folder = Path.Combine(Path.GetTempPath(), "archive-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);

@@ -73,8 +73,11 @@ namespace LanleDor.Tests.BeltaBexCore
             Assert.Null(sensors.GetPrimarySensor());
             sensors.DisableAllBut("TG0003");
             Assert.Equal(new[] { "TG0003" }, sensors.GetSensors().Where(s => s.IsEnabled).Select(s => s.UniqueID));
-            sensors.UpdateSensor(read.With(s => s.IsEnabled = true));
-            sensors.UpdateSensor(sensors.GetSensor("TG0001").With(s => s.IsEnabled = true));
+            read.IsEnabled = true;
+            sensors.UpdateSensor(read);
+            Sensor first = sensors.GetSensor("TG0001");
+            first.IsEnabled = true;
+            sensors.UpdateSensor(first);
             sensors.DisableAllButFirst();
             Assert.Equal(new[] { "TG0001" }, sensors.GetSensors().Where(s => s.IsEnabled).Select(s => s.UniqueID));
 
@@ -82,15 +85,6 @@ namespace LanleDor.Tests.BeltaBexCore
             Assert.Equal(2, sensors.GetSensors().Count);
             AddSensor("TG0002");
             Assert.Null(sensors.GetSensor("TG0002").EmergencySensorEmailOptions);
-        }
-    }
-
-    internal static class SensorExtensions
-    {
-        public static Sensor With(this Sensor sensor, Action<Sensor> change)
-        {
-            change(sensor);
-            return sensor;
         }
     }
 }

@@ -32,49 +32,30 @@ namespace LanleDor.Tests.Common
         [Fact]
         public void FileMailerDeliversTheFileAsAnAttachment()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string file = Path.Combine(folder, "console-exceptions.log");
             File.WriteAllText(file, "System.TimeoutException at 12:00");
-            string config = Path.Combine(folder, "mail.config");
-            File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><system.net><mailSettings>" +
-                "<smtp from=\"console@site.example\"><network host=\"127.0.0.1\" port=\"" + port + "\"/></smtp>" +
-                "</mailSettings></system.net></configuration>");
-
-            var start = new ProcessStartInfo(File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3",
-                "-m aiosmtpd -n -l 127.0.0.1:" + port)
+            using (var server = new LocalSmtpServer())
             {
-                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
-            };
-            start.EnvironmentVariables["PYTHONUNBUFFERED"] = "1";
-            var output = new StringBuilder();
-            var ended = new ManualResetEventSlim();
-            var domain = AppDomain.CreateDomain("mail", null, new AppDomainSetup
-            {
-                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config
-            });
-            using (var server = Process.Start(start))
-            {
-                server.OutputDataReceived += (s, e) =>
+                string config = Path.Combine(folder, "mail.config");
+                File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><system.net><mailSettings>" +
+                    "<smtp from=\"console@site.example\"><network host=\"127.0.0.1\" port=\"" + server.Port + "\"/></smtp>" +
+                    "</mailSettings></system.net></configuration>");
+                var domain = AppDomain.CreateDomain("mail", null, new AppDomainSetup
                 {
-                    lock (output) output.AppendLine(e.Data);
-                    if (e.Data != null && e.Data.Contains("END MESSAGE")) ended.Set();
-                };
-                server.BeginOutputReadLine();
+                    ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config
+                });
                 try
                 {
-                    WaitForListener(port);
                     var sender = (MailSender)domain.CreateInstanceAndUnwrap(typeof(MailSender).Assembly.FullName, typeof(MailSender).FullName);
 
                     Assert.Null(sender.Send(file));
-                    Assert.True(ended.Wait(10000));
-                    string mail;
-                    lock (output) mail = output.ToString();
+                    var clock = Stopwatch.StartNew();
+                    while (!server.Output.Contains("END MESSAGE") && clock.Elapsed.TotalSeconds < 10)
+                        Thread.Sleep(100);
+                    string mail = server.Output;
+                    Assert.Contains("END MESSAGE", mail);
                     Assert.Contains("To: " + FileMailer.SupportAddress, mail);
                     Assert.Contains("Subject: Error log", mail);
                     Assert.Contains("console-exceptions.log", mail);
@@ -83,24 +64,7 @@ namespace LanleDor.Tests.Common
                 finally
                 {
                     AppDomain.Unload(domain);
-                    server.Kill();
-                    server.WaitForExit(5000);
                     Directory.Delete(folder, true);
-                }
-            }
-        }
-
-        private static void WaitForListener(int port)
-        {
-            for (int i = 0; ; i++)
-            {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", port)) return;
-                }
-                catch (SocketException) when (i < 100)
-                {
-                    Thread.Sleep(100);
                 }
             }
         }

@@ -35,7 +35,7 @@ namespace LanleDor.Tests.Service
 
         private readonly string xmlFolder;
         private readonly int udpPort;
-        private readonly int consolePort = FreeTcpPort();
+        private readonly int consolePort = LocalSmtpServer.FreeTcpPort();
         private readonly TestService service = new TestService();
         private readonly List<ChannelDuplexer> clients = new List<ChannelDuplexer>();
         private bool isStarted;
@@ -100,42 +100,23 @@ namespace LanleDor.Tests.Service
             {
                 SensorUniqueID = "AB1234", IsEnabled = true, EmailAddressGroupName = "Crew", OnAlertEmailMessageName = "Near", OffAlertEmailMessageName = "Clear"
             });
-            int smtpPort = FreeTcpPort();
-            var settings = BeltaBexConfiguration.Default;
-            settings.IsUsingEmailNotification = true;
-            settings.MailServerAddress = "127.0.0.1";
-            settings.MailServerPort = smtpPort;
-            settings.MailServerSendAs = "beltabex@site.example";
-            settings.Save();
-
-            var start = new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:" + smtpPort)
+            using (var server = new LocalSmtpServer())
             {
-                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
-            };
-            start.EnvironmentVariables["PYTHONUNBUFFERED"] = "1";
-            var output = new StringBuilder();
-            using (var server = Process.Start(start))
-            {
-                server.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-                server.BeginOutputReadLine();
-                try
-                {
-                    WaitUntil(() => { try { using (new TcpClient("127.0.0.1", smtpPort)) return true; } catch (SocketException) { return false; } });
-                    Start();
-                    Send(Warning);
-                    Func<string> mail = () => { lock (output) return output.ToString(); };
-                    WaitUntil(() => mail().Contains("END MESSAGE"));
-                    Send(AllClear);
-                    WaitUntil(() => Regex.Matches(mail(), "END MESSAGE").Count == 2);
+                var settings = BeltaBexConfiguration.Default;
+                settings.IsUsingEmailNotification = true;
+                settings.MailServerAddress = "127.0.0.1";
+                settings.MailServerPort = server.Port;
+                settings.MailServerSendAs = "beltabex@site.example";
+                settings.Save();
 
-                    Assert.Matches("Subject: North Field at WARNING at .*(\\n.*)*Lightning near the field.(\\n.*)*Subject: North Field at ALL CLEAR at .*(\\n.*)*The storm has passed.", mail().Replace("\r", ""));
-                    Assert.Contains("To: crew@site.example", mail());
-                }
-                finally
-                {
-                    server.Kill();
-                    server.WaitForExit(5000);
-                }
+                Start();
+                Send(Warning);
+                WaitUntil(() => server.Output.Contains("END MESSAGE"));
+                Send(AllClear);
+                WaitUntil(() => Regex.Matches(server.Output, "END MESSAGE").Count == 2);
+
+                Assert.Matches("Subject: North Field at WARNING at .*(\\n.*)*Lightning near the field.(\\n.*)*Subject: North Field at ALL CLEAR at .*(\\n.*)*The storm has passed.", server.Output.Replace("\r", ""));
+                Assert.Contains("To: crew@site.example", server.Output);
             }
         }
 
@@ -298,15 +279,6 @@ namespace LanleDor.Tests.Service
                 Assert.True(clock.Elapsed.TotalSeconds < 15, "Timed out.");
                 Thread.Sleep(100);
             }
-        }
-
-        private static int FreeTcpPort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

@@ -17,10 +17,5 @@ namespace LanleDor.Core.Data
         public string Minor { get; private set; }
 
         public string Build { get; private set; }
-
-        public override string ToString()
-        {
-            return string.Format("{0}.{1} ({2})", Major, Minor, Build);
-        }
     } // End Class UnitRevision
 } // End Namespace LanleDor.Core.Data

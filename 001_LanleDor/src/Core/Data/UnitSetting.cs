@@ -14,10 +14,5 @@ namespace LanleDor.Core.Data
         public UnitSettingSwitch Setting { get; private set; }
 
         public byte SwitchValue { get; private set; }
-
-        public override string ToString()
-        {
-            return string.Format("{0}/{1}", Setting, SwitchValue);
-        }
     } // End Class UnitSetting
 } // End Namespace LanleDor.Core.Data

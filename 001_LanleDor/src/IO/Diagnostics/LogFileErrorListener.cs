@@ -13,9 +13,12 @@ namespace LanleDor.IO.Diagnostics
     {
         private readonly string path;
 
+        /// <summary>
+        /// The programs name the file with backslashes; they become this platform's separator.
+        /// </summary>
         public LogFileErrorListener(string path)
         {
-            this.path = path;
+            this.path = path.Replace('\\', Path.DirectorySeparatorChar);
         }
 
         /// <summary>
@@ -28,11 +31,9 @@ namespace LanleDor.IO.Diagnostics
 
         public void Log(Exception exception)
         {
-            lock (this.path)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(this.path));
-                File.AppendAllText(this.path, string.Format("{0:u}{1}{2}{1}{1}", DateTime.Now, System.Environment.NewLine, exception));
-            }
+            // ErrorReporting calls the listeners one at a time.
+            Directory.CreateDirectory(Path.GetDirectoryName(this.path));
+            File.AppendAllText(this.path, string.Format("{0:u}{1}{2}{1}{1}", DateTime.Now, System.Environment.NewLine, exception));
         }
     }
 }

@@ -49,6 +49,12 @@ namespace LanleDor.BeltaBex.Core.IO
         {
             if (!File.Exists(FilePath))
             {
+                // Nothing saved yet: loading gives back the defaults, so a cancelled edit is undone.
+                var defaults = new BeltaBexConfiguration();
+                foreach (PropertyInfo property in GetSettings())
+                {
+                    property.SetValue(this, property.GetValue(defaults));
+                }
                 return;
             }
 

@@ -3,10 +3,5 @@ namespace LanleDor.BeltaBex.DAL.Model
     public class EmailAddress
     {
         public string AddressString { get; set; }
-
-        public override string ToString()
-        {
-            return AddressString;
-        }
     }
 }

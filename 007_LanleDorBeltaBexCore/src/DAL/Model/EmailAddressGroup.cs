@@ -26,10 +26,5 @@ namespace LanleDor.BeltaBex.DAL.Model
         {
             get { return new EmailAddressGroupRepository().GetDependentSensorGroups(GroupName); }
         }
-
-        public override string ToString()
-        {
-            return GroupName;
-        }
     }
 }

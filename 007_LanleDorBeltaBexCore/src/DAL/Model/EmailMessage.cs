@@ -23,10 +23,5 @@ namespace LanleDor.BeltaBex.DAL.Model
         {
             get { return new EmailMessageRepository().GetDependentSensorGroups(MessageName); }
         }
-
-        public override string ToString()
-        {
-            return MessageName;
-        }
     }
 }
