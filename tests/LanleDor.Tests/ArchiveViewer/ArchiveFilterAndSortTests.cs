@@ -39,6 +39,7 @@ namespace LanleDor.Tests.ArchiveViewer
 
             Assert.True(view.Filter(Entry("21:00:00")));
             Assert.True(view.Filter(Entry("21:30:00", "Red Alert", 8, 5.0, 100, 5, 200)));
+            Assert.True(view.Filter(Entry("21:15:00", "Test Failed - C")));
             Assert.All(new[]
             {
                 Entry("20:59:59"), Entry("21:30:01"), Entry(null), Entry("21:10:00", "Caution"),

@@ -54,6 +54,9 @@ namespace LanleDor.Tests.ArchiveViewer
             Assert.Equal(new DateTime(2021, 3, 14, 21, 40, 12), file.EndDate);
             Assert.Equal(Rows, file.ArchiveEntries.Select(Row));
             Assert.All(file.ArchiveEntries, e => Assert.Equal(path, e.ArchiveFilePath));
+            // A file that runs past midnight ends on the next day.
+            var overnight = new ArchiveFileRepository().GetFile(WriteArchive("TX1234_03.14.2021_11.50.00 PM.txt", Encoding.Unicode, Lines[2].Replace("21:40:12", "00:10:00")));
+            Assert.Equal(new DateTime(2021, 3, 15, 0, 10, 0), overnight.EndDate);
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace LanleDor.ArchiveViewer.Data.Filtering
         /// <summary>
         /// The family of ArchiveEntry.Status values available as filter options.
         /// </summary>
-        public static readonly string[] SelectableStatuses = new string[] { "No Test", "All Clear", "Caution", "Warning", "Red Alert", "Testing", "Test Passed", "Unknown" };
+        public static readonly string[] SelectableStatuses = new string[] { "No Test", "All Clear", "Caution", "Warning", "Red Alert", "Testing", "Test Passed", "Test Failed - C", "Test Failed - D", "Test Failed - E", "Test Failed - F", "Unknown" };
 
         /// <summary>
         /// Gets or sets the lowest permissible ArchiveEntry.AD value.

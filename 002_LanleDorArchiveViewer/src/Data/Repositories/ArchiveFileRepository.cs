@@ -100,9 +100,10 @@ namespace LanleDor.ArchiveViewer.Data.Repositories
                             TimeSpan? time = ArchiveEntryHelper.GetTime(ArchiveEntryHelper.Trim(Obfuscator.Unobfuscate(lastLine)));
                             if (time.HasValue)
                             {
-                                // The date part comes from the start date, so a log running past
-                                // midnight gets an end date that is earlier than its start.
-                                return new DateTime(startDate.Value.Year, startDate.Value.Month, startDate.Value.Day, time.Value.Hours, time.Value.Minutes, time.Value.Seconds);
+                                // The date part comes from the start date; a log running past
+                                // midnight ends on the next day.
+                                DateTime endDate = new DateTime(startDate.Value.Year, startDate.Value.Month, startDate.Value.Day, time.Value.Hours, time.Value.Minutes, time.Value.Seconds);
+                                return endDate < startDate.Value ? endDate.AddDays(1) : endDate;
                             }
                         }
                     }

@@ -22,13 +22,12 @@ namespace LanleDor.ArchiveViewer.UI.Validation
                 if (value is string)
                 {
                     double result;
-                    // Parsing uses the current culture, so a decimal DI such as "4.5" is accepted
-                    // even though the message below speaks of an integer.
+                    // Parsing uses the current culture, so a decimal DI such as "4.5" is accepted.
                     bool parsed = Double.TryParse(value as string, out result);
 
                     if (!parsed)
                     {
-                        return new ValidationResult(false, "DI must be a valid integer value.");
+                        return new ValidationResult(false, "DI must be a valid decimal value.");
                     }
 
                     numericalValue = result;

@@ -214,10 +214,11 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
                     // The filter view model receives the view before the time bounds, so setting
                     // those bounds filters the new entries.
                     this.filterViewModel.ArchiveEntries = this.archiveEntries;
-                    // The maximum time is set before the minimum; a file with no dates falls back
-                    // to the full floor-to-ceiling range.
-                    this.filterViewModel.MaximumTime = this.archiveFile.EndDate.HasValue ? this.archiveFile.EndDate.Value.TimeOfDay : ArchiveEntryFilter.TimeCeiling;
-                    this.filterViewModel.MinimumTime = this.archiveFile.StartDate.HasValue ? this.archiveFile.StartDate.Value.TimeOfDay : ArchiveEntryFilter.TimeFloor;
+                    // The maximum time is set before the minimum; a file with no dates, or one whose
+                    // end falls on a later day than its start, gets the full floor-to-ceiling range.
+                    bool overnight = this.archiveFile.EndDate?.Date > this.archiveFile.StartDate?.Date;
+                    this.filterViewModel.MaximumTime = this.archiveFile.EndDate.HasValue && !overnight ? this.archiveFile.EndDate.Value.TimeOfDay : ArchiveEntryFilter.TimeCeiling;
+                    this.filterViewModel.MinimumTime = this.archiveFile.StartDate.HasValue && !overnight ? this.archiveFile.StartDate.Value.TimeOfDay : ArchiveEntryFilter.TimeFloor;
                     this.sortViewModel.ArchiveEntries = this.archiveEntries;
                     this.OnPropertyChanged("ArchiveEntries");
                 }
