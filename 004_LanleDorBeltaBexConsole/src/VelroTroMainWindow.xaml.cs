@@ -800,7 +800,7 @@ namespace LanleDor.BeltaBex.Console
                         detailsWindows.Remove((SensorDetailsWindow)sender);
                     };
                 // The window is shown before the readout is set, so it has its controls ready; a
-                // null readout is passed through when the card has none yet.
+                // null readout (the card has none yet) shows the card without values.
                 window.Show();
                 window.UpdateReadout(readout);
                 this.detailsWindows.Add(window);
@@ -829,9 +829,8 @@ namespace LanleDor.BeltaBex.Console
 
                         sensorCard.UniqueID = window.Sensor.UniqueID;
                         sensorCard.DisplayName = window.Sensor.DisplayName;
-                        // OrderAdded counts from 1 here but from 0 in LoadSensors; cards loaded at
-                        // startup and added later can share a value.
-                        sensorCard.OrderAdded = sensorsListBox.Items.Count + 1;
+                        // The next value after the highest, so it never ties with a loaded card.
+                        sensorCard.OrderAdded = sensorsListBox.Items.Cast<SensorCard>().Select(card => card.OrderAdded + 1).DefaultIfEmpty(0).Max();
                         sensorCard.AddClicked += new RoutedEventHandler(this.addSensorButton_Click);
                         sensorCard.DeleteClicked += new RoutedEventHandler(this.card_DeleteClicked);
                         sensorCard.EditClicked += new RoutedEventHandler(this.card_EditClicked);
@@ -1391,7 +1390,7 @@ namespace LanleDor.BeltaBex.Console
 		}
 
 		/// <summary>
-		/// Returns null for an unknown value. SingleOrDefault throws if two cards share the
+		/// Returns null for an unknown value, and the first match when two cards share the
 		/// searched value, which is more likely with display names than with unique IDs.
 		/// </summary>
 		private SensorCard FindSensorCard(SensorSearchOption option, string value)
@@ -1403,9 +1402,9 @@ namespace LanleDor.BeltaBex.Console
                 switch (option)
                 {
                     case SensorSearchOption.UniqueID:
-                        return cards.SingleOrDefault(card => (card.UniqueID == value));
+                        return cards.FirstOrDefault(card => (card.UniqueID == value));
                     case SensorSearchOption.DisplayName:
-                        return cards.SingleOrDefault(card => (card.DisplayName == value));
+                        return cards.FirstOrDefault(card => (card.DisplayName == value));
                 }
             }
 
@@ -1619,11 +1618,10 @@ namespace LanleDor.BeltaBex.Console
                     {
                         try
                         {
-                            // Sound playback is recomputed from the cards' current readouts before
-                            // this readout is shown, so the new reading affects sounds only on the
-                            // next reading or on the next one-second data-old tick.
-                            this.UpdateAlertSoundPlayback();
+                            // The readout is shown first, so the sound recomputed from the cards'
+                            // readouts follows the new reading at once.
                             this.DisplaySensorReadout(readout);
+                            this.UpdateAlertSoundPlayback();
                         }
                         catch (Exception ex)
                         {

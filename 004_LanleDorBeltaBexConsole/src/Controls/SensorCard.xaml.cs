@@ -129,8 +129,8 @@ namespace LanleDor.BeltaBex.Console.Controls
 
             RefreshTimeStamp();
             // A real alert colour takes precedence over the test state; the test state, including
-            // a failed self-test, is only shown when the alert is NONE.
-            if (readout.WeatherReadout.LightningAlert != LightningAlert.Unknown) RefreshLightningAlertState();
+            // a failed self-test, is only shown when the alert is NONE. No readout: the waiting colour.
+            if (readout == null || readout.WeatherReadout.LightningAlert != LightningAlert.Unknown) RefreshLightningAlertState();
             else RefreshTestState();
             RefreshEmergencyAlertState();
         }

@@ -310,9 +310,7 @@ namespace LanleDor.BeltaBex.Console.Windows
 
         private void refreshServiceStatusButton_Click(object sender, RoutedEventArgs e)
         {
-            // No IsServiceRunning property is defined on this window, so raising this name updates
-            // no binding.
-            OnPropertyChanged(new PropertyChangedEventArgs("IsServiceRunning"));
+            RefreshServiceState();
         }
 
         private void browseForArchiveFolderButton_Click(object sender, RoutedEventArgs e)
@@ -1143,8 +1141,8 @@ namespace LanleDor.BeltaBex.Console.Windows
                 }
             }
 
-            // The site ID must parse as an int here because SaveGpsiTab uses int.Parse on it.
-            // SaveEzGoTab does the same with the EzGo site ID, which is not checked here.
+            // The site IDs must parse as an int here because SaveGpsiTab and SaveEzGoTab use
+            // int.Parse on them.
             if (this.enableGpsiServerCheckBox.IsChecked.GetValueOrDefault(false))
             {
                 int siteID = 0;
@@ -1160,6 +1158,17 @@ namespace LanleDor.BeltaBex.Console.Windows
                 else
                 {
                     this.DisplayInputError("The GPSI site ID is invalid.");
+                    return false;
+                }
+            }
+
+            if (this.enableEzGoAlertsCheckBox.IsChecked.GetValueOrDefault(false))
+            {
+                int siteID = 0;
+
+                if (!int.TryParse(this.ezGoServerSiteIDTextBox.Text, out siteID))
+                {
+                    this.DisplayInputError("The EzGo site ID is invalid.");
                     return false;
                 }
             }

@@ -193,13 +193,16 @@ namespace LanleDor.BeltaBex.Console.Windows
 				throw new InvalidOperationException("There are no recipients to receive the email.");
 			}
 
+			// The main window opens the stop window with the title "Stop an Emergency Alert".
+			var subject = (IsSetToAll ? "Emergency Broadcast " : "Emergency Broadcast for " + BroadcastToUniqueID + " ") + (Title.StartsWith("Stop") ? "Stopped." : "Started.");
+
 			if (IsSendExistingMessageSelected) {
-				message.Subject = SelectedEmailMessage.UseCustomSubject ? SelectedEmailMessage.CustomSubject : (IsSetToAll ? "Emergency Broadcast Started." : "Emergency Broadcast for " + BroadcastToUniqueID + " Started.");
+				message.Subject = SelectedEmailMessage.UseCustomSubject ? SelectedEmailMessage.CustomSubject : subject;
 				message.Body = SelectedEmailMessage.MessageBody;
 			} else if (IsSendCustomMessageSelected) {
 				// The custom text supplies only the body. The subject is built from the broadcast
-				// target.
-				message.Subject = IsSetToAll ? "Emergency Broadcast Started." : "Emergency Broadcast for " + BroadcastToUniqueID + " Started.";
+				// target and whether the window starts or stops it.
+				message.Subject = subject;
 				message.Body = CustomEmailMessage;
 			}
 

@@ -166,10 +166,9 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             if (isPrimaryCheckBox.IsChecked.GetValueOrDefault(false))
             {
-                var sensors = new SensorRepository().GetSensors().Where(s => s.IsEnabled);
-                // Adds one for this sensor's own enabled checkbox on top of the stored enabled
-                // sensors. For example, one stored enabled sensor plus this one checked gives 2
-                // and shows the warning.
+                var sensors = new SensorRepository().GetSensors().Where(s => s.IsEnabled && s.UniqueID != this.UniqueID);
+                // The other stored enabled sensors plus this sensor's own enabled checkbox; for
+                // example, this one alone and checked gives 1 and shows no warning.
                 var count = sensors.Count() + (isEnabledCheckBox.IsChecked.GetValueOrDefault(false) ? 1 : 0);
                 if (count > 1)
                 {
