@@ -102,5 +102,10 @@ namespace LanleDor.BeltaBex.Console.Updating
 
         // sets the hour (24-hour clock) to check for updates
         public int CheckAtHour { get; set; }
+
+        /// <summary>
+        /// The bounds match the range of DateTime.Hour.
+        /// </summary>
+        public static readonly Range<int> ValidHours = new Range<int>(0, 23); // hours 0..23
     }
 }
