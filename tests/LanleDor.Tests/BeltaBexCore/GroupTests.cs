@@ -67,7 +67,7 @@ namespace LanleDor.Tests.BeltaBexCore
             new EmailAddressGroupAddressesRepository().RemoveAddressFromGroup("b@example.com", "Staff");
             messages.InsertMessage(new EmailMessage { MessageName = "On", MessageBody = "x" });
             messages.UpdateMessage(new EmailMessage { MessageName = "On", UseCustomSubject = true, CustomSubject = "Alert", MessageBody = "Storm near" });
-            new WarningSensorEmailOptionsRepository().InsertOptions(new SensorEmailOptionsWithMessages { SensorUniqueID = "TG0001", IsEnabled = true, EmailAddressGroupName = "Staff" });
+            new WarningSensorEmailOptionsRepository().InsertOptions(new SensorEmailOptionsWithMessages { SensorUniqueID = "TG0001", IsEnabled = true, EmailAddressGroupName = "Staff", OnAlertEmailMessageName = "On" });
             new EmailSensorGroupRepository().InsertGroup(new EmailSensorGroup { Name = "Site" });
             new EmailSensorGroupRepository().SaveOptions(new EmailSensorGroupEmailOptions { EmailSensorGroupName = "Site", IsEnabled = true, EmailAddressGroupName = "Other", OnAlertEmailMessageName = "On" });
 
@@ -86,6 +86,7 @@ namespace LanleDor.Tests.BeltaBexCore
 
             // Once no options point at them, they go, and a deleted address leaves its groups.
             new WarningSensorEmailOptionsRepository().UpdateOptions(new SensorEmailOptionsWithMessages { SensorUniqueID = "TG0001" });
+            Assert.Throws<EmailOptionDependencyException>(() => messages.DeleteMessage("On"));
             new EmailSensorGroupRepository().DeleteGroup("Site");
             addresses.RenameAddress("a@example.com", "c@example.com");
             groups.RenameGroup("Staff", "Crew");

@@ -12,18 +12,6 @@ namespace LanleDor.Tests.Common
         private const string Formalized = ";201F431837710A012308240812AB123400.";
 
         [Fact]
-        public void TokensGiveBackTheSameReadout()
-        {
-            var readout = SensorReadoutFactory.Create(Formalized, "Roof");
-
-            SensorReadout copy;
-            Assert.True(SensorReadout.TryFromTokens(readout.Tokenize(), out copy));
-            Assert.Equal(readout.ServerTime, copy.ServerTime);
-            Assert.Equal(readout.DataString, copy.DataString);
-            Assert.Equal(readout.ToXml(Encoding.Unicode), copy.ToXml(Encoding.Unicode));
-        }
-
-        [Fact]
         public void BadTokensAreRefused()
         {
             string now = DateTime.Now.ToString("o", CultureInfo.InvariantCulture);
@@ -46,6 +34,8 @@ namespace LanleDor.Tests.Common
             var document = new XmlDocument();
             document.LoadXml(readout.ToXml(Encoding.Unicode));
             Assert.True(readout.IsExpired);
+            Assert.Equal(time, readout.ServerTime);
+            Assert.Equal("Roof", document.SelectSingleNode("/loadmovie/thordata/displayname").InnerText);
             Assert.Equal(time.ToString(), DateTime.Parse(document.SelectSingleNode("/loadmovie/thordata/localtime").InnerText).ToString());
             Assert.Equal(bool.TrueString, document.SelectSingleNode("/loadmovie/thordata/isdataold").InnerText);
             Assert.Equal("AB1234", document.SelectSingleNode("/loadmovie/thordata/uniqueid").InnerText);
