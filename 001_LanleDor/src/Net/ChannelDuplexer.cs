@@ -20,8 +20,8 @@ namespace LanleDor.Net
         /// </summary>
         public ChannelDuplexer(TcpIpChannel channel, TransmissionMode mode)
         {
-            Transmitter = new PacketTransmitter(channel);
-            Receiver = new PacketReceiver(channel);
+            this.Transmitter = new PacketTransmitter(channel);
+            this.Receiver = new PacketReceiver(channel);
         }
 
         public event EventHandler<PacketReceivedEventArgs> PacketReceived;
@@ -41,30 +41,30 @@ namespace LanleDor.Net
         /// </summary>
         public void Start(bool receive)
         {
-            lock (syncRoot)
+            lock (this.syncRoot)
             {
-                Transmitter.Channel.Open();
-                isReceiving = receive;
-                cancellation = new CancellationTokenSource();
-                CancellationToken token = cancellation.Token;
-                new Thread(() => Send(token)) { IsBackground = true }.Start();
+                this.Transmitter.Channel.Open();
+                this.isReceiving = receive;
+                this.cancellation = new CancellationTokenSource();
+                CancellationToken token = this.cancellation.Token;
+                new Thread(() => this.Send(token)) { IsBackground = true }.Start();
                 if (receive)
                 {
-                    new Thread(() => Receive(token)) { IsBackground = true }.Start();
+                    new Thread(() => this.Receive(token)) { IsBackground = true }.Start();
                 }
             }
         }
 
         public void Stop()
         {
-            lock (syncRoot)
+            lock (this.syncRoot)
             {
-                if (cancellation != null)
+                if (this.cancellation != null)
                 {
-                    cancellation.Cancel();
+                    this.cancellation.Cancel();
                 }
 
-                Transmitter.Channel.Close();
+                this.Transmitter.Channel.Close();
             }
         }
 
@@ -74,10 +74,10 @@ namespace LanleDor.Net
         /// </summary>
         public void Reset()
         {
-            lock (syncRoot)
+            lock (this.syncRoot)
             {
-                Stop();
-                Start(isReceiving);
+                this.Stop();
+                this.Start(this.isReceiving);
             }
         }
 
@@ -87,7 +87,7 @@ namespace LanleDor.Net
             {
                 while (true)
                 {
-                    Transmitter.Channel.Write(Transmitter.Next(token));
+                    this.Transmitter.Channel.Write(this.Transmitter.Next(token));
                 }
             }
             catch (OperationCanceledException)
@@ -95,7 +95,7 @@ namespace LanleDor.Net
             }
             catch (Exception ex)
             {
-                Fail(token, ex);
+                this.Fail(token, ex);
             }
         }
 
@@ -105,8 +105,8 @@ namespace LanleDor.Net
             {
                 while (!token.IsCancellationRequested)
                 {
-                    Packet packet = Receiver.Channel.Read();
-                    var handler = PacketReceived;
+                    Packet packet = this.Receiver.Channel.Read();
+                    var handler = this.PacketReceived;
                     if (handler != null)
                     {
                         handler(this, new PacketReceivedEventArgs(packet));
@@ -115,7 +115,7 @@ namespace LanleDor.Net
             }
             catch (Exception ex)
             {
-                Fail(token, ex);
+                this.Fail(token, ex);
             }
         }
 
@@ -125,14 +125,14 @@ namespace LanleDor.Net
         /// </summary>
         private void Fail(CancellationToken token, Exception ex)
         {
-            lock (syncRoot)
+            lock (this.syncRoot)
             {
                 if (token.IsCancellationRequested)
                 {
                     return;
                 }
 
-                Stop();
+                this.Stop();
             }
 
             if (!(ex is IOException || ex is ObjectDisposedException))
@@ -140,7 +140,7 @@ namespace LanleDor.Net
                 ErrorReporting.Report(ex);
             }
 
-            var handler = Closed;
+            var handler = this.Closed;
             if (handler != null)
             {
                 handler(this, EventArgs.Empty);

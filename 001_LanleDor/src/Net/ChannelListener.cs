@@ -14,7 +14,7 @@ namespace LanleDor.Net
 
         public ChannelListener(IPEndPoint endPoint)
         {
-            listener = new TcpListener(endPoint);
+            this.listener = new TcpListener(endPoint);
         }
 
         /// <summary>
@@ -25,8 +25,8 @@ namespace LanleDor.Net
 
         public void Start()
         {
-            listener.Start();
-            new Thread(Accept) { IsBackground = true }.Start();
+            this.listener.Start();
+            new Thread(this.Accept) { IsBackground = true }.Start();
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace LanleDor.Net
         /// </summary>
         public void Stop()
         {
-            listener.Stop();
+            this.listener.Stop();
         }
 
         private void Accept()
@@ -43,8 +43,8 @@ namespace LanleDor.Net
             {
                 while (true)
                 {
-                    var duplexer = new ChannelDuplexer(new TcpIpChannel(listener.AcceptTcpClient()), TransmissionMode.ASynchronous);
-                    var handler = Accepted;
+                    var duplexer = new ChannelDuplexer(new TcpIpChannel(this.listener.AcceptTcpClient()), TransmissionMode.ASynchronous);
+                    var handler = this.Accepted;
                     if (handler != null)
                     {
                         handler(duplexer);

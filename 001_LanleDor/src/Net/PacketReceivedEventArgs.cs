@@ -6,7 +6,7 @@ namespace LanleDor.Net
     {
         public PacketReceivedEventArgs(Packet packet)
         {
-            Packet = packet;
+            this.Packet = packet;
         }
 
         public Packet Packet { get; private set; }

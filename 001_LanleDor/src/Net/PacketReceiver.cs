@@ -7,7 +7,7 @@ namespace LanleDor.Net
     {
         internal PacketReceiver(TcpIpChannel channel)
         {
-            Channel = channel;
+            this.Channel = channel;
         }
 
         public TcpIpChannel Channel { get; private set; }

@@ -12,7 +12,7 @@ namespace LanleDor.Net
 
         internal PacketTransmitter(TcpIpChannel channel)
         {
-            Channel = channel;
+            this.Channel = channel;
         }
 
         public TcpIpChannel Channel { get; private set; }
@@ -22,12 +22,12 @@ namespace LanleDor.Net
         /// </summary>
         public void Resume(Packet packet)
         {
-            queue.Add(packet);
+            this.queue.Add(packet);
         }
 
         internal Packet Next(CancellationToken cancellationToken)
         {
-            return queue.Take(cancellationToken);
+            return this.queue.Take(cancellationToken);
         }
     }
 }

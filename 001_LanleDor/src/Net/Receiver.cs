@@ -19,7 +19,7 @@ namespace LanleDor.Net
         /// </summary>
         protected void OnStringReceived(string value)
         {
-            var handler = StringReceived;
+            var handler = this.StringReceived;
             if (handler != null)
             {
                 handler(this, new StringReceivedEventArgs(value.TrimEnd('\r', '\n')));

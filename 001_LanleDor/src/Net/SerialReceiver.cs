@@ -15,29 +15,29 @@ namespace LanleDor.Net
 
         public SerialReceiver(string portName)
         {
-            port = new ComPort(portName);
+            this.port = new ComPort(portName);
         }
 
         public override void Start()
         {
-            port.Open();
-            isRunning = true;
-            new Thread(Run) { IsBackground = true }.Start();
+            this.port.Open();
+            this.isRunning = true;
+            new Thread(this.Run) { IsBackground = true }.Start();
         }
 
         public override void Stop()
         {
-            isRunning = false;
-            port.Close();
+            this.isRunning = false;
+            this.port.Close();
         }
 
         private void Run()
         {
-            while (isRunning)
+            while (this.isRunning)
             {
                 try
                 {
-                    OnStringReceived(port.Read());
+                    this.OnStringReceived(this.port.Read());
                 }
                 catch (TimeoutException)
                 {
@@ -45,7 +45,7 @@ namespace LanleDor.Net
                 }
                 catch (Exception ex)
                 {
-                    if (isRunning)
+                    if (this.isRunning)
                     {
                         ErrorReporting.Report(ex);
                         Thread.Sleep(1000);

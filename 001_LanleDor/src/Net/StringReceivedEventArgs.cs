@@ -6,7 +6,7 @@ namespace LanleDor.Net
     {
         public StringReceivedEventArgs(string receivedString)
         {
-            ReceivedString = receivedString;
+            this.ReceivedString = receivedString;
         }
 
         public string ReceivedString { get; private set; }

@@ -28,7 +28,7 @@ namespace LanleDor.Net
         public TcpIpChannel(IPEndPoint endPoint)
         {
             this.endPoint = endPoint;
-            PacketSize = DefaultPacketSize;
+            this.PacketSize = DefaultPacketSize;
         }
 
         /// <summary>
@@ -47,22 +47,22 @@ namespace LanleDor.Net
 
         public void Open()
         {
-            if (endPoint != null)
+            if (this.endPoint != null)
             {
-                client = new TcpClient();
-                client.Connect(endPoint);
+                this.client = new TcpClient();
+                this.client.Connect(this.endPoint);
             }
 
-            NetworkStream stream = client.GetStream();
-            reader = new BinaryReader(stream, Encoding.UTF8);
-            writer = new BinaryWriter(stream, Encoding.UTF8);
+            NetworkStream stream = this.client.GetStream();
+            this.reader = new BinaryReader(stream, Encoding.UTF8);
+            this.writer = new BinaryWriter(stream, Encoding.UTF8);
         }
 
         public void Close()
         {
-            if (client != null)
+            if (this.client != null)
             {
-                client.Close();
+                this.client.Close();
             }
         }
 
@@ -81,9 +81,9 @@ namespace LanleDor.Net
             }
 
             byte[] bytes = body.ToArray();
-            writer.Write(bytes.Length);
-            writer.Write(bytes);
-            writer.Flush();
+            this.writer.Write(bytes.Length);
+            this.writer.Write(bytes);
+            this.writer.Flush();
         }
 
         /// <summary>
@@ -92,13 +92,13 @@ namespace LanleDor.Net
         /// </summary>
         public Packet Read()
         {
-            int length = reader.ReadInt32();
-            if (length < 0 || length > PacketSize)
+            int length = this.reader.ReadInt32();
+            if (length < 0 || length > this.PacketSize)
             {
-                throw new BadPacketException(string.Format("A packet of {0} bytes exceeds the packet size of {1}.", length, PacketSize));
+                throw new BadPacketException(string.Format("A packet of {0} bytes exceeds the packet size of {1}.", length, this.PacketSize));
             }
 
-            byte[] bytes = reader.ReadBytes(length);
+            byte[] bytes = this.reader.ReadBytes(length);
             if (bytes.Length < length)
             {
                 throw new EndOfStreamException();

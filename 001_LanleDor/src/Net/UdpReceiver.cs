@@ -22,16 +22,16 @@ namespace LanleDor.Net
 
         public override void Start()
         {
-            var started = new UdpClient(endPoint);
-            client = started;
-            new Thread(() => Run(started)) { IsBackground = true }.Start();
+            var started = new UdpClient(this.endPoint);
+            this.client = started;
+            new Thread(() => this.Run(started)) { IsBackground = true }.Start();
         }
 
         public override void Stop()
         {
-            if (client != null)
+            if (this.client != null)
             {
-                client.Close();
+                this.client.Close();
             }
         }
 
@@ -42,7 +42,7 @@ namespace LanleDor.Net
             {
                 while (true)
                 {
-                    OnStringReceived(Encoding.ASCII.GetString(udpClient.Receive(ref remote)));
+                    this.OnStringReceived(Encoding.ASCII.GetString(udpClient.Receive(ref remote)));
                 }
             }
             catch (SocketException)

@@ -7,7 +7,7 @@ namespace LanleDor.Core.Data
     {
         public DataStringFormalizationParams()
         {
-            UniqueId = UniqueId.Default;
+            this.UniqueId = UniqueId.Default;
         }
 
         /// <summary>

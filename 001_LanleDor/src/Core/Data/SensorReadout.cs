@@ -18,10 +18,10 @@ namespace LanleDor.Core.Data
 
         public SensorReadout(WeatherReadout weatherReadout, UnitReadout unitReadout, string dataString)
         {
-            WeatherReadout = weatherReadout;
-            UnitReadout = unitReadout;
-            DataString = dataString;
-            ServerTime = DateTime.Now;
+            this.WeatherReadout = weatherReadout;
+            this.UnitReadout = unitReadout;
+            this.DataString = dataString;
+            this.ServerTime = DateTime.Now;
         }
 
         public WeatherReadout WeatherReadout { get; private set; }
@@ -40,7 +40,7 @@ namespace LanleDor.Core.Data
 
         public bool IsExpired
         {
-            get { return (DateTime.Now - ServerTime).TotalSeconds > ExpirySeconds; }
+            get { return (DateTime.Now - this.ServerTime).TotalSeconds > ExpirySeconds; }
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace LanleDor.Core.Data
         /// </summary>
         public string[] Tokenize()
         {
-            return new[] { DataString, UnitReadout.DisplayName, ServerTime.ToString("o", CultureInfo.InvariantCulture) };
+            return new[] { this.DataString, this.UnitReadout.DisplayName, this.ServerTime.ToString("o", CultureInfo.InvariantCulture) };
         }
 
         /// <summary>
@@ -92,18 +92,18 @@ namespace LanleDor.Core.Data
         public string ToXml(Encoding encoding)
         {
             var thordata = new XElement("thordata",
-                new XElement("uniqueid", UnitReadout.UniqueID),
-                new XElement("displayname", UnitReadout.DisplayName),
-                new XElement("localtime", ServerTime.ToString()),
-                new XElement("isdataold", IsExpired.ToString()),
-                new XElement("lightningalert", WeatherReadout.LightningAlert.ToString()),
-                new XElement("emergencystate", UnitReadout.EmergencyState.ToString()),
-                new XElement("teststatus", UnitReadout.TestResult.Status.ToString()),
-                new XElement("ad", WeatherReadout.Ad.ToString(CultureInfo.InvariantCulture)),
-                new XElement("di", WeatherReadout.Di.ToString(CultureInfo.InvariantCulture)),
-                new XElement("fcc", WeatherReadout.Fcc.ToString(CultureInfo.InvariantCulture)),
-                new XElement("lhl", WeatherReadout.Lhl.ToString(CultureInfo.InvariantCulture)),
-                new XElement("datastring", DataString));
+                new XElement("uniqueid", this.UnitReadout.UniqueID),
+                new XElement("displayname", this.UnitReadout.DisplayName),
+                new XElement("localtime", this.ServerTime.ToString()),
+                new XElement("isdataold", this.IsExpired.ToString()),
+                new XElement("lightningalert", this.WeatherReadout.LightningAlert.ToString()),
+                new XElement("emergencystate", this.UnitReadout.EmergencyState.ToString()),
+                new XElement("teststatus", this.UnitReadout.TestResult.Status.ToString()),
+                new XElement("ad", this.WeatherReadout.Ad.ToString(CultureInfo.InvariantCulture)),
+                new XElement("di", this.WeatherReadout.Di.ToString(CultureInfo.InvariantCulture)),
+                new XElement("fcc", this.WeatherReadout.Fcc.ToString(CultureInfo.InvariantCulture)),
+                new XElement("lhl", this.WeatherReadout.Lhl.ToString(CultureInfo.InvariantCulture)),
+                new XElement("datastring", this.DataString));
             return new XDeclaration("1.0", encoding.WebName, null) + Environment.NewLine
                 + new XElement("loadmovie", thordata);
         }

@@ -20,9 +20,9 @@ namespace LanleDor.Core.Data
 
         public TestResult(char code, short dioSetting)
         {
-            Code = code;
-            DioSetting = dioSetting;
-            Status = statuses[code];
+            this.Code = code;
+            this.DioSetting = dioSetting;
+            this.Status = statuses[code];
         }
 
         public static bool IsCodeRecognized(char code)
@@ -41,7 +41,7 @@ namespace LanleDor.Core.Data
 
         public bool IsInFailureMode
         {
-            get { return Status == TestStatus.Failed; }
+            get { return this.Status == TestStatus.Failed; }
         }
     } // End Class TestResult
 } // End Namespace LanleDor.Core.Data

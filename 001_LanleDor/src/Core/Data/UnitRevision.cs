@@ -7,9 +7,9 @@ namespace LanleDor.Core.Data
     {
         public UnitRevision(byte major, string minor, string build)
         {
-            Major = major;
-            Minor = minor;
-            Build = build;
+            this.Major = major;
+            this.Minor = minor;
+            this.Build = build;
         }
 
         public byte Major { get; private set; }

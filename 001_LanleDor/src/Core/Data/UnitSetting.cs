@@ -7,8 +7,8 @@ namespace LanleDor.Core.Data
     {
         public UnitSetting(UnitSettingSwitch setting, byte switchValue)
         {
-            Setting = setting;
-            SwitchValue = switchValue;
+            this.Setting = setting;
+            this.SwitchValue = switchValue;
         }
 
         public UnitSettingSwitch Setting { get; private set; }

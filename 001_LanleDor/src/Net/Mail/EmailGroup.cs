@@ -19,9 +19,9 @@ namespace LanleDor.Net.Mail
 
         public EmailGroup(string name, DaySpan[] dailyAllowances)
         {
-            Name = name;
+            this.Name = name;
             this.dailyAllowances = dailyAllowances;
-            MessageOptions = new Dictionary<string, EmailMessageOptions>();
+            this.MessageOptions = new Dictionary<string, EmailMessageOptions>();
         }
 
         public string Name { get; private set; }
@@ -39,7 +39,7 @@ namespace LanleDor.Net.Mail
         public bool IsCurrentTimeOKToSendEmail()
         {
             DateTime now = DateTime.Now;
-            return dailyAllowances == null || dailyAllowances.Length == 0 || dailyAllowances.Any(d => d.Contains(now));
+            return this.dailyAllowances == null || this.dailyAllowances.Length == 0 || this.dailyAllowances.Any(d => d.Contains(now));
         }
     }
 }

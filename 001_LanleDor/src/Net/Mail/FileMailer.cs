@@ -18,7 +18,7 @@ namespace LanleDor.Net.Mail
 
         public bool IsBusy
         {
-            get { return client != null; }
+            get { return this.client != null; }
         }
 
         /// <summary>
@@ -31,24 +31,24 @@ namespace LanleDor.Net.Mail
             message.Subject = subject;
             message.Body = body;
             message.Attachments.Add(new Attachment(path));
-            client = new SmtpClient();
-            client.SendCompleted += (sender, e) =>
+            this.client = new SmtpClient();
+            this.client.SendCompleted += (sender, e) =>
             {
                 message.Dispose();
                 ((SmtpClient)sender).Dispose();
-                client = null;
-                var handler = SendFileCompleted;
+                this.client = null;
+                var handler = this.SendFileCompleted;
                 if (handler != null)
                 {
                     handler(this, e);
                 }
             };
-            client.SendAsync(message, null);
+            this.client.SendAsync(message, null);
         }
 
         public void CancelSendFile()
         {
-            var sending = client;
+            var sending = this.client;
             if (sending != null)
             {
                 sending.SendAsyncCancel();
