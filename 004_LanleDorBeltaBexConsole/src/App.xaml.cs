@@ -36,9 +36,10 @@ namespace LanleDor.BeltaBex.Console
             ErrorReporting.AddListener("LogFile", new LogFileErrorListener(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"LanleDor\BeltaBex\console-exceptions.log")));
             ErrorReporting.ErrorReportSubmissionProvider = new SmtpErrorReportSubmissionProvider();
             ErrorReporting.ErrorResponder = new WindowErrorResponder();
-            // Exceptions escaping UI event handlers after startup go to the registered responder.
+            // Exceptions escaping UI event handlers after startup go to the registered responder;
+            // the console goes on unless the user's response is Terminate.
             DispatcherUnhandledException += (sender, e) => {
-                ErrorReporting.GetResponse(e.Exception, true);
+                e.Handled = ErrorReporting.GetResponse(e.Exception, true) != ErrorResponse.Terminate;
             };
         }
 

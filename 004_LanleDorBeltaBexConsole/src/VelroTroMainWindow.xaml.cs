@@ -497,8 +497,8 @@ namespace LanleDor.BeltaBex.Console
         {
             var path = Path.Combine(BeltaBexConfiguration.ProgramDataDirectory, "beltabex.lic");
             // The file is read as UTF-16 ("Unicode"); a different encoding would give a key that
-            // never matches.
-            var newLicenseKey = File.ReadAllText(path, System.Text.Encoding.Unicode);
+            // never matches. A missing file reads as the default key, as in ProductLicense.
+            var newLicenseKey = File.Exists(path) ? File.ReadAllText(path, System.Text.Encoding.Unicode) : ProductLicense.DefaultKey;
 
             if (newLicenseKey != currentLicense.Key)
             {
@@ -1362,15 +1362,15 @@ namespace LanleDor.BeltaBex.Console
                 case UpdateCheckOption.UpdateAtStartup:
                     this.updateMonitor.Stop();
 
-                    // Called from the startup thread during load, so the blocking wait does not
-                    // freeze the window there; after a configuration change it runs on the UI
-                    // thread.
+                    // The check runs on a pool thread: its completion is never posted to the
+                    // calling thread, which this wait blocks (the UI thread after a configuration
+                    // change). The labels are set through the dispatcher, as from the startup thread.
                     var updateAvailable =
-                        this.updateClient.IsUpdateAvailableAsync(Utils.GetVersion()).GetAwaiter().GetResult();
+                        System.Threading.Tasks.Task.Run(() => this.updateClient.IsUpdateAvailableAsync(Utils.GetVersion())).GetAwaiter().GetResult();
 
                     if (updateAvailable)
                     {
-                        this.DisplayUpdateAvailable();
+                        this.Dispatcher.Invoke((Action)this.DisplayUpdateAvailable);
                     }
                     break;
                 default:

@@ -59,6 +59,7 @@ namespace LanleDor.IO.Services
             using (var controller = new ServiceController(name))
             {
                 controller.Start();
+                controller.WaitForStatus(ServiceControllerStatus.Running);
             }
         }
 

@@ -195,7 +195,7 @@ namespace LanleDor.BeltaBex.Core.IO
         public bool UseEmailForLicensing { get; set; }
         public string LicenseEmailGroupName { get; set; } = string.Empty;
 
-        public UpdateCheckOption UpdateCheckOption { get; set; } = UpdateCheckOption.UpdateAtStartup;
+        public UpdateCheckOption UpdateCheckOption { get; set; }
         public int UpdateCheckHour { get; set; }
 
         public string SensorSortProperty { get; set; } = "OrderAdded";
