@@ -1364,7 +1364,8 @@ namespace LanleDor.BeltaBex.Console
 
                     // The check runs on a pool thread: its completion is never posted to the
                     // calling thread, which this wait blocks (the UI thread after a configuration
-                    // change). The labels are set through the dispatcher, as from the startup thread.
+                    // change). During load this runs on the startup thread, so the labels are set
+                    // through the dispatcher.
                     var updateAvailable =
                         System.Threading.Tasks.Task.Run(() => this.updateClient.IsUpdateAvailableAsync(Utils.GetVersion())).GetAwaiter().GetResult();
 
