@@ -9,18 +9,26 @@ using System.Threading;
 namespace LanleDor.Tests
 {
     /// <summary>
-    /// Debian's aiosmtpd on 127.0.0.1 and a free port, printing each mail it receives.
+    /// Debian's aiosmtpd on 127.0.0.1 and a free port, printing each mail it receives; or another
+    /// Debian Python server (pyftpdlib) started the same way.
     /// </summary>
     public sealed class LocalSmtpServer : IDisposable
     {
         private readonly Process server;
         private readonly StringBuilder output = new StringBuilder();
 
-        public LocalSmtpServer()
+        public LocalSmtpServer() : this("-m aiosmtpd -n -l 127.0.0.1:{0}")
+        {
+        }
+
+        /// <summary>
+        /// Python's arguments, with {0} for the port.
+        /// </summary>
+        public LocalSmtpServer(string arguments)
         {
             Port = FreeTcpPort();
             var start = new ProcessStartInfo(File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3",
-                "-m aiosmtpd -n -l 127.0.0.1:" + Port)
+                string.Format(arguments, Port))
             {
                 UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             };

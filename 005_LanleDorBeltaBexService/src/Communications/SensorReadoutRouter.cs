@@ -111,8 +111,8 @@ namespace LanleDor.BeltaBex.Service.Communications
             SensorReadout sensorReadout = null;
 
             // When an enabled primary sensor exists, every accepted string is attributed to it
-            // whatever ID the string carries.
-            var primarySensor = this.sensors.SingleOrDefault(s => s.IsPrimary);
+            // whatever ID the string carries; a disabled primary sensor beside it is passed over.
+            var primarySensor = this.sensors.FirstOrDefault(s => s.IsPrimary && s.IsEnabled);
             if (primarySensor != null && primarySensor.IsEnabled)
             {
                 sensorReadout = this.Cache.Process(dataString, primarySensor.UniqueID);
@@ -126,8 +126,7 @@ namespace LanleDor.BeltaBex.Service.Communications
         }
 
         /// <summary>
-        /// Returns false on any exception, including the one SingleOrDefault throws when more than
-        /// one sensor matches.
+        /// Returns false on any exception. More than one sensor may be marked primary.
         /// </summary>
         public bool IsDataStringOkToProcess(string dataString)
         {
@@ -136,7 +135,7 @@ namespace LanleDor.BeltaBex.Service.Communications
                 if (DataStringParser.IsDataStringValid(dataString))
                 {
                     string uniqueID = DataStringParser.ParseUniqueID(dataString);
-                    bool isPrimarySensorConfigured = (this.sensors.SingleOrDefault(s => s.IsPrimary) != null);
+                    bool isPrimarySensorConfigured = this.sensors.Any(s => s.IsPrimary);
 
                     // A string without an ID is accepted only when a primary sensor is configured,
                     // even if that sensor is disabled.

@@ -2,17 +2,21 @@ namespace LanleDor.BeltaBex.Service.Configuration
 {
     using System;
     using System.Configuration;
+    using System.IO;
+
+    using LanleDor.IO;
 
     internal static class AppConfiguration
     {
         static AppConfiguration() { }
 
         /// <summary>
-        /// Returns null when the setting is absent.
+        /// The setting taken from the program's own folder, whatever the working directory; throws
+        /// when the setting is absent.
         /// </summary>
         public static string TestSequencesPath
         {
-            get { return ConfigurationManager.AppSettings["TestSequencesPath"]; }
+            get { return Path.Combine(Path.GetDirectoryName(FileHelper.ExePath), ConfigurationManager.AppSettings["TestSequencesPath"]); }
         }
 
         public static Uri LicenseRenewalBaseUri

@@ -14,12 +14,12 @@ using LanleDor.BeltaBex.DAL.Model;
 using LanleDor.BeltaBex.DAL.Repositories;
 using LanleDor.BeltaBex.Service;
 using LanleDor.BeltaBex.Service.IO;
+using LanleDor.BeltaBex.Service.Net;
 using LanleDor.Core.Data;
 using LanleDor.IO;
 using LanleDor.Net;
 using LanleDor.Tests.BeltaBexCore;
 using Xunit;
-using Environment = System.Environment;
 
 namespace LanleDor.Tests.Service
 {
@@ -32,6 +32,8 @@ namespace LanleDor.Tests.Service
     {
         private const string Warning = ";201F431137710A012304240031AB123400";
         private const string AllClear = ";201F4311377100012301240031AB123400";
+        private const string TestPassed = ";201F431137710A01230B240031AB123400";
+        private const string TestFailed = ";201F431137710A01230C240031AB123400";
 
         private readonly string xmlFolder;
         private readonly int udpPort;
@@ -89,26 +91,36 @@ namespace LanleDor.Tests.Service
         }
 
         [Fact]
+        public void TheXmlUploaderSendsAListedSensorsReadingToTheFtpServerAndSkipsOthers()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Folder, "ftp")).FullName;
+            using (var server = new LocalSmtpServer("-m pyftpdlib -i 127.0.0.1 -p {0} -w -d \"" + folder + "\" -u beltabex -P secret"))
+            {
+                var output = new WorkerOutputManager<SensorReadout>();
+                output.Tasks.Add(new XmlUploader("ftp://127.0.0.1", server.Port, new NetworkCredential("beltabex", "secret"), new[] { "AB1234" }));
+                output.StartAll();
+                output.Output(SensorReadoutFactory.Create(Warning.Replace("AB1234", "CD5678") + "."));
+                output.Output(SensorReadoutFactory.Create(Warning + "."));
+
+                string file = Path.Combine(folder, "AB1234.xml");
+                WaitUntil(() => File.Exists(file) && File.ReadAllText(file).Contains("<lightningalert>Warning</lightningalert>"));
+                output.StopAll();
+                Assert.False(File.Exists(Path.Combine(folder, "CD5678.xml")));
+            }
+        }
+
+        [Fact]
         public void WarningThenAllClearSendTheSensorsWarningAndAllClearEmails()
         {
-            new EmailAddressRepository().InsertAddress(new EmailAddress { AddressString = "crew@site.example" });
-            new EmailAddressGroupRepository().InsertGroup(new EmailAddressGroup { GroupName = "Crew" });
-            new EmailAddressGroupAddressesRepository().AddAddressToGroup("crew@site.example", "Crew");
-            new EmailMessageRepository().InsertMessage(new EmailMessage { MessageName = "Near", MessageBody = "Lightning near the field." });
-            new EmailMessageRepository().InsertMessage(new EmailMessage { MessageName = "Clear", MessageBody = "The storm has passed." });
-            new WarningSensorEmailOptionsRepository().InsertOptions(new SensorEmailOptionsWithMessages
-            {
-                SensorUniqueID = "AB1234", IsEnabled = true, EmailAddressGroupName = "Crew", OnAlertEmailMessageName = "Near", OffAlertEmailMessageName = "Clear"
-            });
             using (var server = new LocalSmtpServer())
             {
-                var settings = BeltaBexConfiguration.Default;
-                settings.IsUsingEmailNotification = true;
-                settings.MailServerAddress = "127.0.0.1";
-                settings.MailServerPort = server.Port;
-                settings.MailServerSendAs = "beltabex@site.example";
-                settings.Save();
-
+                UseMail(server);
+                new EmailMessageRepository().InsertMessage(new EmailMessage { MessageName = "Near", MessageBody = "Lightning near the field." });
+                new EmailMessageRepository().InsertMessage(new EmailMessage { MessageName = "Clear", MessageBody = "The storm has passed." });
+                new WarningSensorEmailOptionsRepository().InsertOptions(new SensorEmailOptionsWithMessages
+                {
+                    SensorUniqueID = "AB1234", IsEnabled = true, EmailAddressGroupName = "Crew", OnAlertEmailMessageName = "Near", OffAlertEmailMessageName = "Clear"
+                });
                 Start();
                 Send(Warning);
                 WaitUntil(() => server.Output.Contains("END MESSAGE"));
@@ -117,6 +129,30 @@ namespace LanleDor.Tests.Service
 
                 Assert.Matches("Subject: North Field at WARNING at .*(\\n.*)*Lightning near the field.(\\n.*)*Subject: North Field at ALL CLEAR at .*(\\n.*)*The storm has passed.", server.Output.Replace("\r", ""));
                 Assert.Contains("To: crew@site.example", server.Output);
+            }
+        }
+
+        [Fact]
+        public void TheEnabledOfTwoPrimarySensorsTakesTheStringsAndSendsTestPassedTestFailedAndDataOldEmails()
+        {
+            // AB1234, the replaced primary sensor, is disabled; its successor takes every string.
+            new SensorRepository().UpdateSensor(new Sensor { UniqueID = "AB1234", DisplayName = "North Field", IsPrimary = true });
+            new SensorRepository().InsertSensor(new Sensor { UniqueID = "CD5678", DisplayName = "South Field", IsEnabled = true, IsPrimary = true });
+            using (var server = new LocalSmtpServer())
+            {
+                UseMail(server);
+                var options = new SensorEmailOptions { SensorUniqueID = "CD5678", IsEnabled = true, EmailAddressGroupName = "Crew" };
+                new TestPassSensorEmailOptionsRepository().InsertOptions(options);
+                new TestFailSensorEmailOptionsRepository().InsertOptions(options);
+                new DataOldSensorEmailOptionsRepository().InsertOptions(options);
+                Start();
+                Send(TestPassed);
+                WaitUntil(() => server.Output.Contains("END MESSAGE"));
+                Send(TestFailed);
+
+                // The last reading expires 25 s after it came.
+                WaitUntil(() => Regex.Matches(server.Output, "END MESSAGE").Count == 3, 40);
+                Assert.Matches("Subject: South Field at TEST PASSED at .*(\\n.*)*Subject: South Field at TEST FAILED at .*(\\n.*)*Subject: South Field at DATA OLD at ", server.Output.Replace("\r", ""));
             }
         }
 
@@ -154,17 +190,8 @@ namespace LanleDor.Tests.Service
             Send(other);
             Assert.Equal("CD5678", Reading(Next(packets, "READING")).UnitReadout.UniqueID);
 
-            string previous = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            try
-            {
-                clients[1].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "RUN TEST", Contents = new[] { "Standard Self-Test", "AB1234" } });
-                Assert.Equal(new[] { "Standard Self-Test", "AB1234", "OK" }, Next(packets, "RUN TEST").Contents);
-            }
-            finally
-            {
-                Environment.CurrentDirectory = previous;
-            }
+            clients[1].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "RUN TEST", Contents = new[] { "Standard Self-Test", "AB1234" } });
+            Assert.Equal(new[] { "Standard Self-Test", "AB1234", "OK" }, Next(packets, "RUN TEST").Contents);
 
             var statuses = new List<TestStatus>();
             Packet packet;
@@ -177,21 +204,29 @@ namespace LanleDor.Tests.Service
         }
 
         [Fact]
-        public void SetEmergencyIsAnsweredWithTheStateAndForcesTheSensorsNextReading()
+        public void SetEmergencyIsAnsweredWithTheStateAndForcesTheSensorsNextReadingAndEmergencyEmails()
         {
-            Start();
-            var packets = new BlockingCollection<Packet>();
-            Connect(packets, "<SERVICE_CHANNEL_CREDENTIAL>");
+            using (var server = new LocalSmtpServer())
+            {
+                UseMail(server);
+                new EmergencySensorEmailOptionsRepository().InsertOptions(new SensorEmailOptionsWithMessages { SensorUniqueID = "AB1234", IsEnabled = true, EmailAddressGroupName = "Crew" });
+                Start();
+                var packets = new BlockingCollection<Packet>();
+                Connect(packets, "<SERVICE_CHANNEL_CREDENTIAL>");
 
-            clients[0].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "SET EMERGENCY", Contents = new[] { "AB1234" } });
-            Assert.Equal(new[] { "True" }, Next(packets, "EMERGENCY STATE").Contents);
-            Send(Warning);
-            Assert.Equal(EmergencyState.ForcedAlert, Reading(Next(packets, "READING")).UnitReadout.EmergencyState);
+                clients[0].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "SET EMERGENCY", Contents = new[] { "AB1234" } });
+                Assert.Equal(new[] { "True" }, Next(packets, "EMERGENCY STATE").Contents);
+                Send(Warning);
+                Assert.Equal(EmergencyState.ForcedAlert, Reading(Next(packets, "READING")).UnitReadout.EmergencyState);
+                WaitUntil(() => server.Output.Contains("END MESSAGE"));
 
-            clients[0].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "UNSET EMERGENCY", Contents = new[] { "AB1234" } });
-            Assert.Equal(new[] { "False" }, Next(packets, "EMERGENCY STATE").Contents);
-            Send(Warning);
-            Assert.Equal(EmergencyState.None, Reading(Next(packets, "READING")).UnitReadout.EmergencyState);
+                clients[0].Transmitter.Resume(new Packet { Header = "REQUEST", Description = "UNSET EMERGENCY", Contents = new[] { "AB1234" } });
+                Assert.Equal(new[] { "False" }, Next(packets, "EMERGENCY STATE").Contents);
+                Send(Warning);
+                Assert.Equal(EmergencyState.None, Reading(Next(packets, "READING")).UnitReadout.EmergencyState);
+                WaitUntil(() => Regex.Matches(server.Output, "END MESSAGE").Count == 2);
+                Assert.Matches("Subject: North Field at EMERGENCY at .*(\\n.*)*Subject: North Field at EMERGENCY CLEARED at ", server.Output.Replace("\r", ""));
+            }
         }
 
         void IDisposable.Dispose()
@@ -214,6 +249,22 @@ namespace LanleDor.Tests.Service
         {
             service.Open();
             isStarted = true;
+        }
+
+        /// <summary>
+        /// Sends the alert e-mails through the server, to the address group "Crew".
+        /// </summary>
+        private static void UseMail(LocalSmtpServer server)
+        {
+            new EmailAddressRepository().InsertAddress(new EmailAddress { AddressString = "crew@site.example" });
+            new EmailAddressGroupRepository().InsertGroup(new EmailAddressGroup { GroupName = "Crew" });
+            new EmailAddressGroupAddressesRepository().AddAddressToGroup("crew@site.example", "Crew");
+            var settings = BeltaBexConfiguration.Default;
+            settings.IsUsingEmailNotification = true;
+            settings.MailServerAddress = "127.0.0.1";
+            settings.MailServerPort = server.Port;
+            settings.MailServerSendAs = "beltabex@site.example";
+            settings.Save();
         }
 
         private void Send(params string[] dataStrings)
@@ -271,12 +322,12 @@ namespace LanleDor.Tests.Service
             }
         }
 
-        private static void WaitUntil(Func<bool> condition)
+        private static void WaitUntil(Func<bool> condition, int seconds = 15)
         {
             var clock = Stopwatch.StartNew();
             while (!condition())
             {
-                Assert.True(clock.Elapsed.TotalSeconds < 15, "Timed out.");
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "Timed out.");
                 Thread.Sleep(100);
             }
         }
