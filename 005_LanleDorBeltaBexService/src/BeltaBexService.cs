@@ -33,6 +33,8 @@ namespace LanleDor.BeltaBex.Service
     /// </summary>
     public class BeltaBexService : ServiceBase
     {
+        #region Constants
+
         /// <summary>
         /// The UDP port used when the UdpAddress setting names none (it may be "address:port").
         /// </summary>
@@ -51,6 +53,10 @@ namespace LanleDor.BeltaBex.Service
 
         private const int TestStringInterval = 1000;
 
+        #endregion
+
+        #region Private Fields
+
         private readonly object synchronizer = new object();
 
         /// <summary>
@@ -63,16 +69,26 @@ namespace LanleDor.BeltaBex.Service
         private ChannelListener listener;
         private SensorReadoutRouter router;
 
+        #endregion
+
+        #region Constructors
+
         public BeltaBexService()
         {
             this.ServiceName = "BeltaBex";
         }
 
+        #endregion
+
+        #region ServiceBase Overrides
+
         protected override void OnStart(string[] args)
         {
             ProductLicenseMonitor.LicenseService = new LicenseService(AppConfiguration.LicenseRenewalBaseUri);
             lock (this.synchronizer)
+            {
                 this.OpenRouter();
+            }
 
             // The hourly check renews an expired licence when auto-renewal is set; the console
             // checks at its own start, so this one does not.
@@ -88,18 +104,26 @@ namespace LanleDor.BeltaBex.Service
             this.listener.Stop();
 
             lock (this.synchronizer)
+            {
                 this.router.Close();
+            }
 
             lock (this.consoles)
             {
                 foreach (ChannelDuplexer connection in this.connections)
+                {
                     connection.Stop();
+                }
                 this.connections.Clear();
                 this.consoles.Clear();
             }
 
             ProductLicenseMonitor.Stop();
         }
+
+        #endregion
+
+        #region Private Methods
 
         /// <summary>
         /// Reads the settings and the sensors, builds the receiver, the outputs and the router, and
@@ -123,7 +147,9 @@ namespace LanleDor.BeltaBex.Service
 
             var xmlOutput = new XmlOutputWorker(new OutdatedXmlFileMarker(new UnicodeFileSystem())) { IsXmlOutputEnabled = license.IsXmlAllowed };
             foreach (Sensor sensor in sensors.Where(s => !string.IsNullOrEmpty(s.XmlFolderPath)))
+            {
                 xmlOutput.Files.Add(new XmlOutputFile(sensor.UniqueID, XmlOutputFile.CreateFilePath(sensor.XmlFolderPath, sensor.UniqueID)));
+            }
             readoutOutput.Tasks.Add(xmlOutput);
 
             readoutOutput.Tasks.Add(new LightningStatusChangeLoggerWorker(new LightningStatusChangeLogger(sensors
@@ -143,7 +169,9 @@ namespace LanleDor.BeltaBex.Service
             if (settings.IsUsingEmailNotification)
             {
                 foreach (Worker<SensorReadout> task in CreateEmailAlertTasks(settings, sensors))
+                {
                     readoutOutput.Tasks.Add(task);
+                }
             }
 
             var packetOutput = new WorkerOutputManager<Packet>();
@@ -231,7 +259,9 @@ namespace LanleDor.BeltaBex.Service
         private static void AddMessageOptions(BeltaBexConfiguration settings, EmailGroup group, string key, EmailOptions options, string onAlertMessageName, string offAlertMessageName)
         {
             if (options == null || !options.IsEnabled)
+            {
                 return;
+            }
 
             EmailAddressGroup addresses = options.EmailAddressGroupName == null ? null : new EmailAddressGroupRepository().GetGroup(options.EmailAddressGroupName);
             group.MessageOptions[key] = new EmailMessageOptions
@@ -253,7 +283,9 @@ namespace LanleDor.BeltaBex.Service
             };
 
             foreach (EmailAddress address in addresses == null ? new List<EmailAddress>() : addresses.EmailAddresses)
+            {
                 (settings.HideEmailRecipients ? message.Bcc : message.To).Add(address.AddressString);
+            }
 
             return message;
         }
@@ -278,13 +310,19 @@ namespace LanleDor.BeltaBex.Service
                 parts.Length > 1 ? int.Parse(parts[1], CultureInfo.InvariantCulture) : defaultPort);
         }
 
+        #endregion
+
+        #region Console Link
+
         /// <summary>
         /// Asks a new console for its credential; it gets readings once it has given it.
         /// </summary>
         private void listener_Accepted(ChannelDuplexer duplexer)
         {
             lock (this.consoles)
+            {
                 this.connections.Add(duplexer);
+            }
 
             duplexer.PacketReceived += (sender, e) => this.DispatchPacket(duplexer, e.Packet);
             duplexer.Closed += (sender, e) =>
@@ -305,7 +343,9 @@ namespace LanleDor.BeltaBex.Service
             {
                 bool isConsole;
                 lock (this.consoles)
+                {
                     isConsole = this.consoles.Contains(duplexer);
+                }
 
                 if (packet.Header == "REPLY" && packet.Description == "CREDENTIALS")
                 {
@@ -324,8 +364,12 @@ namespace LanleDor.BeltaBex.Service
                     });
 
                     if (isAccepted && !isConsole)
+                    {
                         lock (this.consoles)
+                        {
                             this.consoles.Add(duplexer);
+                        }
+                    }
                 }
                 else if (!isConsole)
                 {
@@ -346,7 +390,9 @@ namespace LanleDor.BeltaBex.Service
                 else
                 {
                     lock (this.synchronizer)
+                    {
                         this.router.DispatchPacket(duplexer, packet);
+                    }
                 }
             }
             catch (Exception ex)
@@ -371,7 +417,9 @@ namespace LanleDor.BeltaBex.Service
             });
 
             if (sequence == null)
+            {
                 return;
+            }
 
             new Thread(() =>
             {
@@ -379,12 +427,16 @@ namespace LanleDor.BeltaBex.Service
                 {
                     string sensorString = dataString.Length < 33 ? dataString : dataString.Remove(27, 6).Insert(27, uniqueID);
                     lock (this.synchronizer)
+                    {
                         this.router.receiver_StringReceived(this, new StringReceivedEventArgs(sensorString));
+                    }
                     Thread.Sleep(TestStringInterval);
                 }
 
                 duplexer.Transmitter.Resume(new Packet { Header = "MESSAGE", Description = "TEST DONE", Contents = new string[] { uniqueID } });
             }) { IsBackground = true }.Start();
         }
+
+        #endregion
     }
 }

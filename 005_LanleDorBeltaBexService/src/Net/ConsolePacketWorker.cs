@@ -9,7 +9,13 @@ namespace LanleDor.BeltaBex.Service.Net
     /// </summary>
     public sealed class ConsolePacketWorker : Worker<Packet>
     {
+        #region Private Fields
+
         private readonly List<ChannelDuplexer> consoles;
+
+        #endregion
+
+        #region Constructors
 
         /// <summary>
         /// The list is shared with the service, which adds and removes consoles under its lock.
@@ -18,6 +24,10 @@ namespace LanleDor.BeltaBex.Service.Net
         {
             this.consoles = consoles;
         }
+
+        #endregion
+
+        #region Worker Overrides
 
         protected override void OnRun()
         {
@@ -28,11 +38,15 @@ namespace LanleDor.BeltaBex.Service.Net
                 lock (this.consoles)
                 {
                     foreach (ChannelDuplexer console in this.consoles)
+                    {
                         console.Transmitter.Resume(packet);
+                    }
                 }
             }
 
             this.Pause();
         }
+
+        #endregion
     }
 }
