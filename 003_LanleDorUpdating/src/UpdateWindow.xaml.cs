@@ -54,6 +54,12 @@ namespace LanleDor.Updating
             {
                 // Absorb exception.
             }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Error");
+                this.progressGrid.Visibility = Visibility.Hidden;
+                this.updateCheckResultGrid.Visibility = Visibility.Visible;
+            }
         }
         private async void CheckIsUpdateAvailable()
         {

@@ -689,7 +689,7 @@ namespace LanleDor.BeltaBex.Console
                 }
                 catch (Win32Exception err)
                 {
-                    if (!err.Message.StartsWith("The operation was canceled by the user"))
+                    if (err.NativeErrorCode != 1223) // ERROR_CANCELLED
                         throw;
                 }
             }
@@ -711,7 +711,7 @@ namespace LanleDor.BeltaBex.Console
                 }
                 catch (Win32Exception err)
                 {
-                    if (!err.Message.StartsWith("The operation was canceled by the user"))
+                    if (err.NativeErrorCode != 1223) // ERROR_CANCELLED
                         throw;
                 }
             }
@@ -1110,6 +1110,11 @@ namespace LanleDor.BeltaBex.Console
 
             ProductLicenseMonitor.LicenseService = new LicenseService(AppConfiguration.LicenseRenewalBaseUri);
             ProductLicenseMonitor.License = license;
+            // A reload after the configuration window replaces the handlers rather than adding more.
+            ProductLicenseMonitor.LicenseExpired -= this.ProductLicenseMonitor_LicenseExpired;
+            ProductLicenseMonitor.LicenseAtWarningInterval -= this.ProductLicenseMonitor_LicenseAtWarningInterval;
+            ProductLicenseMonitor.LicenseCheckPerformed -= this.ProductLicenseMonitor_LicenseCheckPerformed;
+            ProductLicenseMonitor.LicenseAutoRenewed -= this.ProductLicenseMonitor_LicenseAutoRenewed;
             ProductLicenseMonitor.LicenseExpired += this.ProductLicenseMonitor_LicenseExpired;
             ProductLicenseMonitor.LicenseAtWarningInterval += this.ProductLicenseMonitor_LicenseAtWarningInterval;
             ProductLicenseMonitor.LicenseCheckPerformed += this.ProductLicenseMonitor_LicenseCheckPerformed;
@@ -1329,6 +1334,8 @@ namespace LanleDor.BeltaBex.Console
 				this.serviceChannelDuplexer.Stop();
 			}
 
+			this.dataOldTimer.Dispose();
+			this.updateMonitor?.Dispose();
 			this.updateNotifyIcon.Dispose();
 			this.licenseNotifyIcon.Dispose();
 		}

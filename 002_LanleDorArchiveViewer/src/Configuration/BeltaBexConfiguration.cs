@@ -30,13 +30,13 @@ namespace LanleDor.ArchiveViewer.Configuration
         /// <param name="filePath">Full path to a beltabex.ini file.</param>
         public void Load(string filePath)
         {
-            // A missing file leaves the previous dictionary unchanged yet still marks the
-            // configuration as loaded, so ArchiveFolder then returns an empty string.
+            // A missing file leaves the previous dictionary unchanged and the configuration not
+            // loaded, so a later Load finds the file once it has been saved.
             if (File.Exists(filePath))
             {
                 this.configurationDictionary = this.ParseConfigurationFile(filePath);
+                this.IsLoaded = true;
             }
-            this.IsLoaded = true;
         }
 
         public Dictionary<string, string> ParseConfigurationFile(string filePath)

@@ -190,10 +190,13 @@ namespace LanleDor.ArchiveViewer.Printing
             bodyParagraph.Format.LineAlignment = StringAlignment.Center;
 
             // The border follows the full margin area, outside the inset text box.
-            e.Graphics.DrawRectangle(new Pen(Color.Black), e.MarginBounds);
+            using (var pen = new Pen(Color.Black))
+                e.Graphics.DrawRectangle(pen, e.MarginBounds);
 
             e.Graphics.DrawParagraph(headerParagraph, bounds);
             e.Graphics.DrawParagraph(bodyParagraph, bounds);
+            headerParagraph.Font.Dispose();
+            bodyParagraph.Font.Dispose();
         }
 
         private readonly ArchiveFileViewModel viewModel;
@@ -243,9 +246,10 @@ namespace LanleDor.ArchiveViewer.Printing
             // Copies the ARGB channels from the WPF brush into a System.Drawing brush. Unknown
             // statuses get the converter's Waiting brush.
             var backgroundBrush = (System.Windows.Media.SolidColorBrush) BackgroundConverter.Convert(entry.Status, typeof(System.Windows.Media.SolidColorBrush), null, null);
-            var brush = new SolidBrush(Color.FromArgb(backgroundBrush.Color.A, backgroundBrush.Color.R, backgroundBrush.Color.G, backgroundBrush.Color.B));
-            graphics.FillRectangle(brush, bounds);
-            graphics.DrawRectangle(new Pen(Color.Black, 1), bounds);
+            using (var brush = new SolidBrush(Color.FromArgb(backgroundBrush.Color.A, backgroundBrush.Color.R, backgroundBrush.Color.G, backgroundBrush.Color.B)))
+                graphics.FillRectangle(brush, bounds);
+            using (var pen = new Pen(Color.Black, 1))
+                graphics.DrawRectangle(pen, bounds);
 
             for (var i = 0; i < Headers.Length; i++)
             {

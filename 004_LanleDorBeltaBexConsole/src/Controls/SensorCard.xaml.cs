@@ -105,9 +105,8 @@ namespace LanleDor.BeltaBex.Console.Controls
                 isDoubleClickTriggered = false;
                 doubleClickTimer.Stop();
 
-                // No return follows, so after details open the code below re-arms the flag and
-                // timer; a third quick release therefore opens details again.
                 OnViewDetailsClicked(e);
+                return;
             }
 
             // Single click

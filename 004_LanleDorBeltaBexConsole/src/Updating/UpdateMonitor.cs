@@ -94,9 +94,10 @@ namespace LanleDor.BeltaBex.Console.Updating
 
         private void OnUpdateAvailable(EventArgs e)
         {
-            if (UpdateAvailable != null)
+            EventHandler handler = UpdateAvailable;
+            if (handler != null)
             {
-                UpdateAvailable(this, e);
+                handler(this, e);
             }
         }
 

@@ -1149,7 +1149,8 @@ namespace LanleDor.BeltaBex.Console.Windows
 
                 if (int.TryParse(this.gpsiServerSiteIDTextBox.Text, out siteID))
                 {
-                    if (string.IsNullOrEmpty(this.gpsiServerUsernameTextBox.Text) || string.IsNullOrEmpty(this.gpsiServerPasswordTextBox.Password))
+                    // The password box starts empty; an empty box keeps the stored password (SaveGpsiTab).
+                    if (string.IsNullOrEmpty(this.gpsiServerUsernameTextBox.Text) || (string.IsNullOrEmpty(this.gpsiServerPasswordTextBox.Password) && string.IsNullOrEmpty(BeltaBexConfiguration.Default.GpsiPassword)))
                     {
                         this.DisplayInputError("Both a user name and password must be specified to send GPSI alerts.");
                         return false;
@@ -1291,6 +1292,8 @@ namespace LanleDor.BeltaBex.Console.Windows
                 finally
                 {
                     this.Cursor = Cursors.Arrow;
+                    message.Dispose();
+                    smtpClient.Dispose();
                 }
             }
         }

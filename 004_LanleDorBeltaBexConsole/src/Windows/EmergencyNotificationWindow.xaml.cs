@@ -159,6 +159,8 @@ namespace LanleDor.BeltaBex.Console.Windows
 			                        		} else {
 			                        			MessageBox.Show(e.Error.Message, "Email Failed", MessageBoxButton.OK, MessageBoxImage.Error);
 			                        		}
+			                        		messageToSend.Dispose();
+			                        		client.Dispose();
 			                        	};
 			// Credentials are set only when both the user name and the password are configured.
 			// Otherwise the client sends without them.

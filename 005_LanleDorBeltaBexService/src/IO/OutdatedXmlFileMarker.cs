@@ -31,16 +31,16 @@ namespace LanleDor.BeltaBex.Service.IO {
 
 			lock (filePaths) {
 				foreach (String filePath in filePaths) {
-					// Files that are missing or locked by another process are skipped for this
-					// pass. Other exceptions end the whole call.
+					// Files that are missing, locked by another process or not readable as a
+					// readout's XML are skipped for this pass. Other exceptions end the whole call.
 					try {
 						String content = FileSystem.Read(filePath);
 
 						XmlDocument document = new XmlDocument();
 						document.LoadXml(content);
 
-						// A missing localtime node or an unparsable value throws here.
-						// DateTime.Parse uses the current culture.
+						// A missing localtime node or an unparsable value throws here, and the
+						// file is skipped. DateTime.Parse uses the current culture.
 						DateTime localTime = DateTime.Parse(document.SelectSingleNode("/loadmovie/thordata/localtime").InnerText);
 						// For example, a localtime of 12:00:00 read at 12:00:30 is 30 s old; that
 						// exceeds 25, so the file is marked.
@@ -61,7 +61,10 @@ namespace LanleDor.BeltaBex.Service.IO {
 					}
 					catch (FileNotFoundException) { }
 					catch (DirectoryNotFoundException) { }
-					catch (IOException io) when (io.Message.StartsWith("The process cannot access the file")) { }
+					catch (IOException io) when ((io.HResult & 0xFFFF) is 32 or 33) { }
+					catch (XmlException) { }
+					catch (NullReferenceException) { }
+					catch (FormatException) { }
 				}
 			}
 		}

@@ -76,9 +76,9 @@ namespace LanleDor.BeltaBex.Service.IO
             }
             catch (IOException ioe)
             {
-                // A sharing failure is matched by the start of the English message text, so it is
-                // ignored and that readout is skipped; every other IO error is rethrown.
-                if (!ioe.Message.StartsWith("The process cannot access the file"))
+                // A sharing or lock violation (Win32 error 32 or 33) is ignored and that readout is
+                // skipped; every other IO error is rethrown.
+                if ((ioe.HResult & 0xFFFF) is not (32 or 33))
                     throw;
             }
         }

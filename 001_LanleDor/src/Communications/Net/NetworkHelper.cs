@@ -26,7 +26,7 @@ namespace LanleDor.Communications.Net
         /// match; mixed case such as ".Com" is rejected.
         /// </summary>
         private static readonly Regex HostnameRegex = new Regex(@"^[a-zA-Z0-9\-\.]+\.(us|ca|ru|com|org|net|mil|edu|COM|ORG|NET|MIL|EDU|US|CA|RU)$");
-        private static readonly Regex validEmailRegex = new Regex(@"^[\w-]+(\.[\w-]+)*@([a-z0-9-]+(\.[a-z0-9-]+)*?\.[a-z]{2,6}|(\d{1,3}\.){3}\d{1,3})(:\d{4})?$");
+        private static readonly Regex validEmailRegex = new Regex(@"^[\w-]+(\.[\w-]+)*@([a-z0-9-]+(\.[a-z0-9-]+)*?\.[a-z]{2,6}|(\d{1,3}\.){3}\d{1,3})(:\d{4})?$", RegexOptions.IgnoreCase);
 
         /// <summary>
         /// Determines whether the specified port string is a valid port string, i.e. a value that can be passed to the port constructor.
@@ -77,7 +77,7 @@ namespace LanleDor.Communications.Net
         /// <param name="url">The URL.</param>
         public static string ParseHostName(string url)
         {
-            return Regex.Replace(url, @"^([a-zA-Z]+:\/\/)?([^\/]+)\/.*?$", @"$2");
+            return Regex.Replace(url, @"^([a-zA-Z]+:\/\/)?([^\/]+)(\/.*)?$", @"$2");
         }
 
         /// <summary>

@@ -69,14 +69,18 @@ namespace LanleDor.IO.Ports
                         }
                         else
                         {
-                            throw new IOException(string.Format("Unable to set serial port timeouts. Code {0}.",
+                            IOException exception = new IOException(string.Format("Unable to set serial port timeouts. Code {0}.",
                                 Marshal.GetLastWin32Error().ToString()));
+                            handle.Close();
+                            throw exception;
                         }
                     }
                     else
                     {
-                        throw new IOException(string.Format("Unable to set serial port configuration. Code {0}.",
+                        IOException exception = new IOException(string.Format("Unable to set serial port configuration. Code {0}.",
                             Marshal.GetLastWin32Error().ToString()));
+                        handle.Close();
+                        throw exception;
                     }
                 }
                 else

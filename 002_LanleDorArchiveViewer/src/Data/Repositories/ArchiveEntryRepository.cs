@@ -37,8 +37,8 @@ namespace LanleDor.ArchiveViewer.Data.Repositories
             {
                 Encoding currentEncoding = encodings[currentEncodingIndex];
 
-                // Each attempt reopens the file from the start, so lines parsed under a rejected
-                // encoding stay in the list and the next encoding appends to them.
+                // Each attempt reopens the file from the start; lines parsed under a rejected
+                // encoding are dropped before the next encoding is tried.
                 using (StreamReader reader = new StreamReader(archiveFilePath, currentEncoding))
                 {
                     while (!reader.EndOfStream)
@@ -73,6 +73,7 @@ namespace LanleDor.ArchiveViewer.Data.Repositories
                             // This resets the flag so the outer loop goes on to the next encoding
                             // instead of accepting a partly read file.
                             didReadEntries = false;
+                            archiveEntries.Clear();
                             break;
                         }
                     }

@@ -93,8 +93,8 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
 
                 try
                 {
-                    // The setter rebuilds the entry view and raises change notifications from this
-                    // background thread.
+                    // The setter reads the entries on this background thread and rebuilds the
+                    // entry view on the UI thread.
                     this.ArchiveFile = archiveFileRepository.GetFile(filePath);
                 }
                 catch (FileNotFoundException fnfe)
@@ -147,7 +147,7 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
                 {
                     exporter.Export(this);
                 }
-                catch (IOException ioe) when (ioe.Message.Contains("being used by another process."))
+                catch (IOException ioe) when ((ioe.HResult & 0xFFFF) == 32)
                 {
                     ErrorReporting.GetResponse(ioe, false, false, "Archiving", "Normal");
                 }
@@ -192,8 +192,10 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
                 {
                     this.archiveFile = value;
                     // A copy of the entries goes into the view, so filtering and sorting never
-                    // change the archive file's own collection.
-                    this.ArchiveEntries = CollectionViewSource.GetDefaultView(this.archiveFile.ArchiveEntries.ToList());
+                    // change the archive file's own collection. The file is read on the calling
+                    // (loader) thread; the view is made on the UI thread, which owns it.
+                    var entries = this.archiveFile.ArchiveEntries.ToList();
+                    System.Windows.Application.Current.Dispatcher.Invoke(() => this.ArchiveEntries = CollectionViewSource.GetDefaultView(entries));
                     this.OnPropertyChanged("ArchiveFile");
                 }
             }

@@ -43,6 +43,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 				trace.TraceEvent(TraceEventType.Error, 0, String.Format("Error sending: {0} Error: {1}", message.Body, e.Error.ToString()));
 				ErrorReporting.Report(e.Error);
 			}
+			((SmtpClient)sender).Dispose();
 		}
 
 		#region Protected Methods
