@@ -592,13 +592,18 @@ namespace LanleDor.BeltaBex.Console
                     {
                         alertToPlay = LightningAlert.Warning;
                     }
+                    else if ((stormAlert & LightningAlert.Caution) == LightningAlert.Caution)
+                    {
+                        alertToPlay = LightningAlert.Caution;
+                    }
                     else if ((stormAlert & LightningAlert.AllClear) == LightningAlert.AllClear)
                     {
                         alertToPlay = LightningAlert.AllClear;
                     }
 
-                    // Caution and an empty level fall through to default and stop the sound rather
-                    // than play one; the controller notes the level, so a later alert sounds again.
+                    // Caution (which outranks an all clear on another card) and an empty level fall
+                    // through to default and stop the sound rather than play one; the controller
+                    // notes the level, so a later alert sounds again.
                     switch (alertToPlay)
                     {
                         case LightningAlert.AllClear:
@@ -1371,13 +1376,21 @@ namespace LanleDor.BeltaBex.Console
                     // The check runs on a pool thread: its completion is never posted to the
                     // calling thread, which this wait blocks (the UI thread after a configuration
                     // change). During load this runs on the startup thread, so the labels are set
-                    // through the dispatcher.
-                    var updateAvailable =
-                        System.Threading.Tasks.Task.Run(() => this.updateClient.IsUpdateAvailableAsync(Utils.GetVersion())).GetAwaiter().GetResult();
-
-                    if (updateAvailable)
+                    // through the dispatcher. A failed check is reported, as the monitor's own
+                    // checks are, so the sensors still load and new settings still reach the service.
+                    try
                     {
-                        this.Dispatcher.Invoke((Action)this.DisplayUpdateAvailable);
+                        var updateAvailable =
+                            System.Threading.Tasks.Task.Run(() => this.updateClient.IsUpdateAvailableAsync(Utils.GetVersion())).GetAwaiter().GetResult();
+
+                        if (updateAvailable)
+                        {
+                            this.Dispatcher.Invoke((Action)this.DisplayUpdateAvailable);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        ErrorReporting.Report(ex);
                     }
                     break;
                 default:

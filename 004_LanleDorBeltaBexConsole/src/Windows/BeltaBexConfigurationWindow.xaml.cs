@@ -171,6 +171,8 @@ namespace LanleDor.BeltaBex.Console.Windows
             InitializeComponent();
 
             this.DataContext = this;
+            // Closing without OK, by the title bar or Esc, drops the in-memory edits as Cancel does.
+            this.Closing += (sender, e) => { if (this.DialogResult != true) BeltaBexConfiguration.Default.Load(); };
 
             // The window subscribes to these events for its lifetime. The handlers run on whatever
             // thread the Service raises them from.

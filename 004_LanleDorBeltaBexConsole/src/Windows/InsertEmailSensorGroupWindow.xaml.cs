@@ -29,6 +29,8 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             try
             {
+                // Enter presses OK without moving focus, so the focused box's text is written to the model first.
+                (System.Windows.Input.Keyboard.FocusedElement as System.Windows.Controls.TextBox)?.GetBindingExpression(System.Windows.Controls.TextBox.TextProperty)?.UpdateSource();
                 if (IsValid())
                 {
                     CreateGroup();

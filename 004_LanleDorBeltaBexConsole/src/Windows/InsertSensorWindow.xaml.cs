@@ -74,6 +74,8 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             try
             {
+                // Enter presses OK without moving focus, so the focused box's text is written to the model first.
+                (System.Windows.Input.Keyboard.FocusedElement as TextBox)?.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
                 if (IsValid())
                 {
                     InsertSensor();
@@ -218,6 +220,11 @@ namespace LanleDor.BeltaBex.Console.Windows
         /// </summary>
         private void SaveEmailNotificationOptions()
         {
+            // Options edited before the unique ID was corrected take the ID the sensor is stored under.
+            foreach (SensorEmailOptions options in new SensorEmailOptions[] { Sensor.EmergencySensorEmailOptions, Sensor.WarningSensorEmailOptions, Sensor.RedAlertSensorEmailOptions,
+                Sensor.TestPassSensorEmailOptions, Sensor.TestFailSensorEmailOptions, Sensor.DataOldSensorEmailOptions }.Where(o => o != null))
+                options.SensorUniqueID = Sensor.UniqueID;
+
             if (Sensor.EmergencySensorEmailOptions != null)
             {
                 new EmergencySensorEmailOptionsRepository().InsertOptions(Sensor.EmergencySensorEmailOptions);

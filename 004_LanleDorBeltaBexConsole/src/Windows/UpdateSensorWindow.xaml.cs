@@ -58,6 +58,8 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             try
             {
+                // Enter presses OK without moving focus, so the focused box's text is written to the model first.
+                (System.Windows.Input.Keyboard.FocusedElement as TextBox)?.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
                 if (IsValid())
                 {
                     UpdateSensor();
