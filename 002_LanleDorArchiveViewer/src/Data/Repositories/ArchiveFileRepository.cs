@@ -84,27 +84,37 @@ namespace LanleDor.ArchiveViewer.Data.Repositories
             {
                 try
                 {
-                    // Only the Unicode encoding is used here, unlike the entry reader, so an ASCII
-                    // file usually produces no end date.
-                    using (StreamReader reader = new StreamReader(filePath, Encoding.Unicode))
+                    // The encodings are tried in the entry reader's order, so an ASCII file whose
+                    // line fails under Unicode is read again as ASCII.
+                    foreach (Encoding encoding in new Encoding[] { Encoding.Unicode, Encoding.ASCII })
                     {
-                        string lastLine = string.Empty;
-                        while (!reader.EndOfStream)
+                        try
                         {
-                            lastLine = reader.ReadLine();
-                        }
-                        // A trailing empty line becomes lastLine, so an end date is found only
-                        // when the final line holds text.
-                        if (!string.IsNullOrEmpty(lastLine))
-                        {
-                            TimeSpan? time = ArchiveEntryHelper.GetTime(ArchiveEntryHelper.Trim(Obfuscator.Unobfuscate(lastLine)));
-                            if (time.HasValue)
+                            using (StreamReader reader = new StreamReader(filePath, encoding))
                             {
-                                // The date part comes from the start date; a log running past
-                                // midnight ends on the next day.
-                                DateTime endDate = new DateTime(startDate.Value.Year, startDate.Value.Month, startDate.Value.Day, time.Value.Hours, time.Value.Minutes, time.Value.Seconds);
-                                return endDate < startDate.Value ? endDate.AddDays(1) : endDate;
+                                string lastLine = string.Empty;
+                                while (!reader.EndOfStream)
+                                {
+                                    lastLine = reader.ReadLine();
+                                }
+                                // A trailing empty line becomes lastLine, so an end date is found only
+                                // when the final line holds text.
+                                if (!string.IsNullOrEmpty(lastLine))
+                                {
+                                    TimeSpan? time = ArchiveEntryHelper.GetTime(ArchiveEntryHelper.Trim(Obfuscator.Unobfuscate(lastLine)));
+                                    if (time.HasValue)
+                                    {
+                                        // The date part comes from the start date; a log running past
+                                        // midnight ends on the next day.
+                                        DateTime endDate = new DateTime(startDate.Value.Year, startDate.Value.Month, startDate.Value.Day, time.Value.Hours, time.Value.Minutes, time.Value.Seconds);
+                                        return endDate < startDate.Value ? endDate.AddDays(1) : endDate;
+                                    }
+                                }
                             }
+                            break;
+                        }
+                        catch (FormatException) when (encoding == Encoding.Unicode)
+                        {
                         }
                     }
                 }
