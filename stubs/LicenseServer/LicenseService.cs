@@ -1,6 +1,6 @@
 // STAND-IN for the maker's licence server client. The real server cannot be had here, so this
 // client always refuses: it hands back no key, and a licence is never renewed through it.
-// Compiled into the LanleDor assembly by 001_LanleDor/LanleDor.csproj.
+// Compiled into the LanleDor assembly by LanleDor/LanleDor.csproj.
 using System;
 
 namespace LanleDor.IO.Licensing
