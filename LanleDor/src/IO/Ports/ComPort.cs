@@ -293,11 +293,11 @@ namespace LanleDor.IO.Ports
                 dcb.BaudRate = 9600u;
                 dcb.fBitField = 0x1011u;
                 dcb.wReserved = 0;
-                dcb.XonLim = (ushort)4096;
-                dcb.XoffLim = (ushort)1024;
-                dcb.ByteSize = (byte)8;
-                dcb.Parity = (byte)0;
-                dcb.StopBits = (byte)0;
+                dcb.XonLim = 4096;
+                dcb.XoffLim = 1024;
+                dcb.ByteSize = 8;
+                dcb.Parity = 0;
+                dcb.StopBits = 0;
                 dcb.XoffChar = '\0';
                 dcb.XonChar = '\0';
                 dcb.ErrorChar = '\0';
