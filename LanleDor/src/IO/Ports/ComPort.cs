@@ -19,7 +19,7 @@ namespace LanleDor.IO.Ports
         private const string ValidPortNameString = "(COM[1-9]+)";
         private const char Newline = '\r';
         private SafeFileHandle handle;
-        private readonly object Syncronizer = new object();
+        private readonly object Synchronizer = new object();
         private bool isBusy;
         private bool isOpen;
         private string name;
@@ -128,7 +128,7 @@ namespace LanleDor.IO.Ports
                 //
                 if (!isBusy)
                 {
-                    lock (Syncronizer)
+                    lock (Synchronizer)
                     {
                         isBusy = true;
                         try
@@ -218,7 +218,7 @@ namespace LanleDor.IO.Ports
                 //
                 if (!isBusy)
                 {
-                    lock (Syncronizer)
+                    lock (Synchronizer)
                     {
                         isBusy = true;
 
