@@ -106,8 +106,7 @@ namespace LanleDor.Communications.Net
             if (string.IsNullOrEmpty(value))
                 return false;
 
-            Match match = HostnameRegex.Match(value);
-            return match.Success;
+            return HostnameRegex.Match(value).Success;
         }
 
         /// <summary>

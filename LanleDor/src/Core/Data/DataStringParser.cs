@@ -284,9 +284,7 @@ namespace LanleDor.Core.Data
             byte.TryParse(switchChar.ToString(), NumberStyles.Integer,
                 CultureInfo.InvariantCulture, out switchValue);
 
-            var unitSetting = new UnitSetting(setting, switchValue);
-
-            return unitSetting;
+            return new UnitSetting(setting, switchValue);
         }
 
         /// <summary>
@@ -310,9 +308,7 @@ namespace LanleDor.Core.Data
             var minor = dataString.Substring(26, 1);                        // Minor revision
             var build = dataString.Substring(25, 2);                        // Build revision
 
-            var sensorRevision = new UnitRevision(major, minor, build);
-
-            return sensorRevision;
+            return new UnitRevision(major, minor, build);
         }
 
         /// <summary>

@@ -76,7 +76,6 @@ namespace LanleDor.Core.Data
         public static SensorReadout Create(
             string formalizedDataString, string overrideDisplayName)
         {
-            SensorReadout readout = null;
             WeatherReadout weatherReadout = null;
             UnitReadout unitReadout = null;
 
@@ -89,8 +88,7 @@ namespace LanleDor.Core.Data
                     unitReadout = SensorReadoutFactory.CreateUnitReadoutFromDataString(
                         formalizedDataString, overrideDisplayName);
                     weatherReadout = SensorReadoutFactory.CreateWeatherReadingFromDataString(formalizedDataString);
-                    readout = new SensorReadout(weatherReadout, unitReadout, formalizedDataString);
-                    return readout;
+                    return new SensorReadout(weatherReadout, unitReadout, formalizedDataString);
                 }
                 else
                 {

@@ -27,8 +27,7 @@ namespace LanleDor.Core.Extensibility
             {
                 // Enum.Parse is case-sensitive and also accepts numeric strings, even ones that
                 // match no defined member. A T that is not an enum ends up in the catch.
-                object t = Enum.Parse(typeof(T), value);
-                result = (T)t;
+                result = (T)Enum.Parse(typeof(T), value);
                 return true;
             }
             catch
