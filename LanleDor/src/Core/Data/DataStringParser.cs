@@ -362,7 +362,7 @@ namespace LanleDor.Core.Data
                 // For a valid string this needs at least 33 characters. With Length of 27 to 32,
                 // Substring throws ArgumentOutOfRangeException, but valid lengths are 25, 35 or
                 // 36, so only the 25-character form returns null.
-                return new UniqueId(dataString.Substring(27, 6));
+                return new UniqueId(dataString.Substring(27, UniqueId.Length));
             }
             else
             {
@@ -492,11 +492,11 @@ namespace LanleDor.Core.Data
                     case 35:
                         return value.StartsWith(";",
                             true, CultureInfo.InvariantCulture) &&
-                                UniqueId.IsValid(value.Substring(27, 6));
+                                UniqueId.IsValid(value.Substring(27, UniqueId.Length));
                     case 36:
                         return value.StartsWith(";",
                             true, CultureInfo.InvariantCulture) &&
-                                UniqueId.IsValid(value.Substring(27, 6)) &&
+                                UniqueId.IsValid(value.Substring(27, UniqueId.Length)) &&
                                     value.EndsWith(".", true, CultureInfo.InvariantCulture);
                     default:
                         return false;
