@@ -64,19 +64,19 @@ namespace LanleDor.Core.Data {
 
     #region Overloaded Operators
 
-    public static bool operator ==(UniqueId val_1, UniqueId val_2) {
-        if (ReferenceEquals(val_1, val_2)) {
+    public static bool operator ==(UniqueId left, UniqueId right) {
+        if (ReferenceEquals(left, right)) {
             return true;
         }
         // The casts to object keep these null checks from calling this operator again.
-        if (((object)val_1 == null) || ((object)val_2 == null)) {
+        if (((object)left == null) || ((object)right == null)) {
             return false;
         }
-        return val_1.uniqueIdString == val_2.uniqueIdString;
+        return left.uniqueIdString == right.uniqueIdString;
     }
 
-    public static bool operator !=(UniqueId val_1, UniqueId val_2) {
-        return !(val_1 == val_2);
+    public static bool operator !=(UniqueId left, UniqueId right) {
+        return !(left == right);
     }
 
     /// <summary>
@@ -112,9 +112,9 @@ namespace LanleDor.Core.Data {
     #region IComparable Members
     public int CompareTo(Object obj) {
         if (obj is UniqueId) {
-        var u = (UniqueId)obj;
+        var other = (UniqueId)obj;
         // This uses the current culture's string comparison, not ordinal order.
-        return string.Compare(uniqueIdString, u.uniqueIdString);
+        return string.Compare(uniqueIdString, other.uniqueIdString);
       } else {
         // A null argument also reaches this branch.
         throw new InvalidCastException("The object being compared was not of type 'UniqueId'");
