@@ -48,8 +48,7 @@ namespace LanleDor.ArchiveViewer
                     {
                         stream.Read(assemblyRawBytes, 0, assemblyRawBytes.Length);
 
-                        var returnedAssembly = Assembly.Load(assemblyRawBytes);
-                        return returnedAssembly;
+                        return Assembly.Load(assemblyRawBytes);
                     }
                     catch (System.IO.IOException)
                     {
