@@ -41,8 +41,7 @@ namespace LanleDor.ArchiveViewer.Configuration
 
         public Dictionary<string, string> ParseConfigurationFile(string filePath)
         {
-            string fileContent = File.ReadAllText(filePath, Encoding.ASCII);
-            // The file is read with its detected encoding, not through fileContent. Lines split
+            // The file is read with its detected encoding. Lines split
             // only on the platform newline.
             string[] lines = Obfuscator.Unobfuscate(File.ReadAllText(filePath)).Split(new string[] { System.Environment.NewLine }, System.StringSplitOptions.RemoveEmptyEntries);
 
