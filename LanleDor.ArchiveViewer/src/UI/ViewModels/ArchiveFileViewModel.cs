@@ -78,9 +78,9 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
             openThread.Start(filePath);
         }
 
-        private void LoadArchive(Object obj)
+        private void LoadArchive(Object filePathArgument)
         {
-            var filePath = Convert.ToString(obj);
+            var filePath = Convert.ToString(filePathArgument);
             // The lock keeps two overlapping opens from interleaving their property updates.
             lock (this.Synchronizer)
             {
