@@ -263,7 +263,7 @@ namespace LanleDor.BeltaBex.Console
 
         private void startEmergencyButton_Click(object sender, RoutedEventArgs e)
 		{
-			if (this.PromptForAdminPrivilages())
+			if (this.PromptForAdminPrivileges())
 			{
 				this.ShowStartEmergencyWindow();
 			}
@@ -271,7 +271,7 @@ namespace LanleDor.BeltaBex.Console
 
 		private void stopEmergencyButton_Click(object sender, RoutedEventArgs e)
 		{
-			if (this.PromptForAdminPrivilages())
+			if (this.PromptForAdminPrivileges())
 			{
 				this.ShowStopEmergencyWindow();
 			}
@@ -765,7 +765,7 @@ namespace LanleDor.BeltaBex.Console
         /// </summary>
         private void ShowConfigurationWindow()
         {
-            if (this.PromptForAdminPrivilages() && new BeltaBexConfigurationWindow().ShowModal())
+            if (this.PromptForAdminPrivileges() && new BeltaBexConfigurationWindow().ShowModal())
             {
                 this.LoadAlertSoundController();
                 var licenseFilePath = Path.Combine(BeltaBexConfiguration.ProgramDataDirectory, "beltabex.lic");
@@ -820,7 +820,7 @@ namespace LanleDor.BeltaBex.Console
         /// </summary>
         private void CreateNewSensor()
         {
-            if (this.PromptForAdminPrivilages())
+            if (this.PromptForAdminPrivileges())
             {
                 if (new SensorRepository().GetSensors().Count() < ProductLicenseMonitor.License.SensorsAllowed)
                 {
@@ -862,7 +862,7 @@ namespace LanleDor.BeltaBex.Console
 
         private void UpdateSensor(string uniqueID)
         {
-            if (this.PromptForAdminPrivilages())
+            if (this.PromptForAdminPrivileges())
             {
                 var window = new UpdateSensorWindow(uniqueID);
                 
@@ -886,7 +886,7 @@ namespace LanleDor.BeltaBex.Console
 		/// </summary>
 		private void DeleteSensor(string uniqueID)
 		{
-			if (this.PromptForAdminPrivilages())
+			if (this.PromptForAdminPrivileges())
 			{
                 string message = "Are you sure you want to delete this sensor? You will not longer be able to receive data from it.";
 				string title = "Delete Sensor";
@@ -927,7 +927,7 @@ namespace LanleDor.BeltaBex.Console
         /// </summary>
         private void ShowSimulateWindow(string uniqueID)
         {
-            if (this.PromptForAdminPrivilages())
+            if (this.PromptForAdminPrivileges())
             {
                 var window = new TestSequenceSelectWindow(uniqueID);
 
@@ -1795,7 +1795,7 @@ namespace LanleDor.BeltaBex.Console
 		/// Returns true without a prompt when locking is off or no password is set; otherwise the
 		/// result of the password dialog decides.
 		/// </summary>
-		private bool PromptForAdminPrivilages()
+		private bool PromptForAdminPrivileges()
 		{
 			if (BeltaBexConfiguration.Default == null)
 			{
