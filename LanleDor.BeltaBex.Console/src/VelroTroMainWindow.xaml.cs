@@ -893,15 +893,15 @@ namespace LanleDor.BeltaBex.Console
 
                 if (MessageBox.Show(message, title, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
 				{
-                    var syncChannels = BeltaBexConfiguration.Default.FtpSensorList;
+                    var ftpSensors = BeltaBexConfiguration.Default.FtpSensorList;
                     var card = this.FindSensorCard(SensorSearchOption.UniqueID, uniqueID);
                     var window = detailsWindows.Find(w => w.UniqueID.Equals(uniqueID));
 
                     new SensorRepository().DeleteSensor(uniqueID);
-                    syncChannels.Remove(uniqueID);
+                    ftpSensors.Remove(uniqueID);
                     // The list is assigned back before Save so the settings object records the
                     // change.
-                    BeltaBexConfiguration.Default.FtpSensorList = syncChannels;
+                    BeltaBexConfiguration.Default.FtpSensorList = ftpSensors;
                     BeltaBexConfiguration.Default.Save();
 
 					if (window != null)
