@@ -933,8 +933,6 @@ namespace LanleDor.BeltaBex.Console
 
                 if (window.ShowModal())
                 {
-                    var duplexer = serviceChannelDuplexer;
-
                     var packet = new Packet();
                     var testSequenceName = window.SelectedTestSequenceName;
 
@@ -942,7 +940,7 @@ namespace LanleDor.BeltaBex.Console
                     packet.Description = "RUN TEST";
                     packet.Contents = new string[] { testSequenceName, uniqueID.ToString() };
 
-                    duplexer.Transmitter.Resume(packet);
+                    this.serviceChannelDuplexer.Transmitter.Resume(packet);
                 }
             }
         }
@@ -974,7 +972,6 @@ namespace LanleDor.BeltaBex.Console
 
 			if (window.ShowModal())
 			{
-				var duplexer = serviceChannelDuplexer;				
 				Packet packet = new Packet();
 
 				packet.Header = "REQUEST";
@@ -982,7 +979,7 @@ namespace LanleDor.BeltaBex.Console
 				// Contents carries either "ALL" or one sensor's unique ID; the service decides
 				// which units to address.
 				packet.Contents = new string[] { window.IsSetToAll == true ? "ALL" : window.BroadcastToUniqueID, };
-				duplexer.Transmitter.Resume(packet);
+				this.serviceChannelDuplexer.Transmitter.Resume(packet);
 			}
 		}
 
@@ -994,13 +991,12 @@ namespace LanleDor.BeltaBex.Console
 
 			if (window.ShowModal())
 			{
-				var duplexer = serviceChannelDuplexer;
 				Packet packet = new Packet();
 
 				packet.Header = "REQUEST";
 				packet.Description = "SET EMERGENCY";
 				packet.Contents = new string[] { window.IsSetToAll == true ? "ALL" : window.BroadcastToUniqueID, };
-				duplexer.Transmitter.Resume(packet);
+				this.serviceChannelDuplexer.Transmitter.Resume(packet);
 			}
 		}
 
@@ -1261,7 +1257,7 @@ namespace LanleDor.BeltaBex.Console
 					SafeUpdateProgressBar("Loading Configuration", 2, true);
 					this.LoadAlertSoundController();
                     var licenseFilePath = Path.Combine(BeltaBexConfiguration.ProgramDataDirectory, "beltabex.lic");
-                    var license = LoadLicensing(licenseFilePath);
+                    LoadLicensing(licenseFilePath);
                     this.InitializeUpdateAvailabilityMonitoring();
 					this.SafeUpdateProgressBar("Loading Sensors", 3, true);
 					// Sensor cards are list box items, so loading them must run on the UI thread.
