@@ -938,7 +938,7 @@ namespace LanleDor.BeltaBex.Console
 
                     packet.Header = "REQUEST";
                     packet.Description = "RUN TEST";
-                    packet.Contents = new string[] { testSequenceName, uniqueID.ToString() };
+                    packet.Contents = new string[] { testSequenceName, uniqueID };
 
                     this.serviceChannelDuplexer.Transmitter.Resume(packet);
                 }
