@@ -1317,7 +1317,7 @@ namespace LanleDor.BeltaBex.Console
 					LayoutRoot.Dispatcher.BeginInvoke((System.Action)delegate()
 					{
 						Menu.IsEnabled = true;
-						Content.IsEnabled = true;
+						contentGrid.IsEnabled = true;
 					}, new object[] { });
 				}
 			});
