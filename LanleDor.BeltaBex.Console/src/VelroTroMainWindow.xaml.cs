@@ -546,7 +546,7 @@ namespace LanleDor.BeltaBex.Console
 
         /// <summary>
         /// Chooses one sound from all active cards with an unexpired readout. Emergency states and
-        /// alert levels are OR-ed together, so any one sensor in Set or Tbd forces RedAlert;
+        /// alert levels are OR-ed together, so any one sensor in UnitAlert or ForcedAlert forces RedAlert;
         /// otherwise the highest of RedAlert, Warning, AllClear present wins. With no qualifying
         /// cards nothing matches and playback stops.
         /// </summary>
@@ -578,7 +578,7 @@ namespace LanleDor.BeltaBex.Console
                     LightningAlert alertToPlay = default(LightningAlert);
 
                     // An emergency on any sensor outranks every lightning level. Example: one card
-                    // in Set and another at AllClear still plays RedAlert.
+                    // in UnitAlert and another at AllClear still plays RedAlert.
                     if ((emergencyState & EmergencyState.UnitAlert) == EmergencyState.UnitAlert ||
                         (emergencyState & EmergencyState.ForcedAlert) == EmergencyState.ForcedAlert)
                     {
@@ -1356,7 +1356,7 @@ namespace LanleDor.BeltaBex.Console
         }
 
         /// <summary>
-        /// Auto lets the monitor check at the configured hour; OnStartup stops the monitor and
+        /// UpdateAtHour lets the monitor check at the configured hour; UpdateAtStartup stops the monitor and
         /// checks once, blocking until the answer arrives; any other option turns checking off.
         /// </summary>
         private void ConfigureUpdateAvailabilityMonitor()
@@ -1698,8 +1698,8 @@ namespace LanleDor.BeltaBex.Console
 		}
 
 		/// <summary>
-		/// Under any view other than All a card without a readout is hidden. Under Emergency, Set
-		/// and Tbd count as in emergency; any other state keeps the card's visibility unchanged.
+		/// Under any view other than All a card without a readout is hidden. Under Emergency, UnitAlert
+		/// and ForcedAlert count as in emergency; any other state keeps the card's visibility unchanged.
 		/// </summary>
 		private void UpdateSensorCardVisibilityFromCurrentView(SensorCard card, ViewOption viewOption, object criteria)
 		{

@@ -128,7 +128,7 @@ namespace LanleDor.BeltaBex.Console.Controls
 
             RefreshTimeStamp();
             // A real alert colour takes precedence over the test state; the test state, including
-            // a failed self-test, is only shown when the alert is NONE. No readout: the waiting colour.
+            // a failed self-test, is only shown when the alert is Unknown. No readout: the waiting colour.
             if (readout == null || readout.WeatherReadout.LightningAlert != LightningAlert.Unknown) RefreshLightningAlertState();
             else RefreshTestState();
             RefreshEmergencyAlertState();
@@ -154,7 +154,7 @@ namespace LanleDor.BeltaBex.Console.Controls
                 return;
             }
 
-            // Every state other than OK shows the indicator.
+            // Every state other than None shows the indicator.
             emergencyIndicatorImage.Visibility = Readout.UnitReadout.EmergencyState == EmergencyState.None
                 ? Visibility.Collapsed
                 : Visibility.Visible;
@@ -175,7 +175,7 @@ namespace LanleDor.BeltaBex.Console.Controls
             if (Readout.WeatherReadout.LightningAlert != LightningAlert.Unknown)
                 LastKnownLightningAlertLevel = Readout.WeatherReadout.LightningAlert;
 
-            // NONE has no case here, so the existing background is kept.
+            // Unknown has no case here, so the existing background is kept.
             switch (Readout.WeatherReadout.LightningAlert)
             {
                 case LightningAlert.AllClear:
@@ -250,7 +250,7 @@ namespace LanleDor.BeltaBex.Console.Controls
         public SensorReadout Readout { get; private set; }
 
         /// <summary>
-        /// Never NONE: it starts at NONE in the constructor, but only non-NONE alerts overwrite it
+        /// Never Unknown: it starts at Unknown in the constructor, but only known alerts overwrite it
         /// afterwards.
         /// </summary>
         public LightningAlert LastKnownLightningAlertLevel { get; private set; }
