@@ -263,7 +263,7 @@ namespace LanleDor.BeltaBex.Console
 
         private void startEmergencyButton_Click(object sender, RoutedEventArgs e)
 		{
-			if (this.PromptForAdminPrivilages())
+			if (this.PromptForAdminPrivileges())
 			{
 				this.ShowStartEmergencyWindow();
 			}
@@ -271,7 +271,7 @@ namespace LanleDor.BeltaBex.Console
 
 		private void stopEmergencyButton_Click(object sender, RoutedEventArgs e)
 		{
-			if (this.PromptForAdminPrivilages())
+			if (this.PromptForAdminPrivileges())
 			{
 				this.ShowStopEmergencyWindow();
 			}
@@ -546,7 +546,7 @@ namespace LanleDor.BeltaBex.Console
 
         /// <summary>
         /// Chooses one sound from all active cards with an unexpired readout. Emergency states and
-        /// alert levels are OR-ed together, so any one sensor in Set or Tbd forces RedAlert;
+        /// alert levels are OR-ed together, so any one sensor in UnitAlert or ForcedAlert forces RedAlert;
         /// otherwise the highest of RedAlert, Warning, AllClear present wins. With no qualifying
         /// cards nothing matches and playback stops.
         /// </summary>
@@ -578,7 +578,7 @@ namespace LanleDor.BeltaBex.Console
                     LightningAlert alertToPlay = default(LightningAlert);
 
                     // An emergency on any sensor outranks every lightning level. Example: one card
-                    // in Set and another at AllClear still plays RedAlert.
+                    // in UnitAlert and another at AllClear still plays RedAlert.
                     if ((emergencyState & EmergencyState.UnitAlert) == EmergencyState.UnitAlert ||
                         (emergencyState & EmergencyState.ForcedAlert) == EmergencyState.ForcedAlert)
                     {
@@ -765,7 +765,7 @@ namespace LanleDor.BeltaBex.Console
         /// </summary>
         private void ShowConfigurationWindow()
         {
-            if (this.PromptForAdminPrivilages() && new BeltaBexConfigurationWindow().ShowModal())
+            if (this.PromptForAdminPrivileges() && new BeltaBexConfigurationWindow().ShowModal())
             {
                 this.LoadAlertSoundController();
                 var licenseFilePath = Path.Combine(BeltaBexConfiguration.ProgramDataDirectory, "beltabex.lic");
@@ -820,7 +820,7 @@ namespace LanleDor.BeltaBex.Console
         /// </summary>
         private void CreateNewSensor()
         {
-            if (this.PromptForAdminPrivilages())
+            if (this.PromptForAdminPrivileges())
             {
                 if (new SensorRepository().GetSensors().Count() < ProductLicenseMonitor.License.SensorsAllowed)
                 {
@@ -862,7 +862,7 @@ namespace LanleDor.BeltaBex.Console
 
         private void UpdateSensor(string uniqueID)
         {
-            if (this.PromptForAdminPrivilages())
+            if (this.PromptForAdminPrivileges())
             {
                 var window = new UpdateSensorWindow(uniqueID);
                 
@@ -886,22 +886,22 @@ namespace LanleDor.BeltaBex.Console
 		/// </summary>
 		private void DeleteSensor(string uniqueID)
 		{
-			if (this.PromptForAdminPrivilages())
+			if (this.PromptForAdminPrivileges())
 			{
                 string message = "Are you sure you want to delete this sensor? You will not longer be able to receive data from it.";
 				string title = "Delete Sensor";
 
                 if (MessageBox.Show(message, title, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
 				{
-                    var syncChannels = BeltaBexConfiguration.Default.FtpSensorList;
+                    var ftpSensors = BeltaBexConfiguration.Default.FtpSensorList;
                     var card = this.FindSensorCard(SensorSearchOption.UniqueID, uniqueID);
                     var window = detailsWindows.Find(w => w.UniqueID.Equals(uniqueID));
 
                     new SensorRepository().DeleteSensor(uniqueID);
-                    syncChannels.Remove(uniqueID);
+                    ftpSensors.Remove(uniqueID);
                     // The list is assigned back before Save so the settings object records the
                     // change.
-                    BeltaBexConfiguration.Default.FtpSensorList = syncChannels;
+                    BeltaBexConfiguration.Default.FtpSensorList = ftpSensors;
                     BeltaBexConfiguration.Default.Save();
 
 					if (window != null)
@@ -927,22 +927,20 @@ namespace LanleDor.BeltaBex.Console
         /// </summary>
         private void ShowSimulateWindow(string uniqueID)
         {
-            if (this.PromptForAdminPrivilages())
+            if (this.PromptForAdminPrivileges())
             {
                 var window = new TestSequenceSelectWindow(uniqueID);
 
                 if (window.ShowModal())
                 {
-                    var duplexer = serviceChannelDuplexer;
-
                     var packet = new Packet();
                     var testSequenceName = window.SelectedTestSequenceName;
 
                     packet.Header = "REQUEST";
                     packet.Description = "RUN TEST";
-                    packet.Contents = new string[] { testSequenceName, uniqueID.ToString() };
+                    packet.Contents = new string[] { testSequenceName, uniqueID };
 
-                    duplexer.Transmitter.Resume(packet);
+                    this.serviceChannelDuplexer.Transmitter.Resume(packet);
                 }
             }
         }
@@ -974,7 +972,6 @@ namespace LanleDor.BeltaBex.Console
 
 			if (window.ShowModal())
 			{
-				var duplexer = serviceChannelDuplexer;				
 				Packet packet = new Packet();
 
 				packet.Header = "REQUEST";
@@ -982,7 +979,7 @@ namespace LanleDor.BeltaBex.Console
 				// Contents carries either "ALL" or one sensor's unique ID; the service decides
 				// which units to address.
 				packet.Contents = new string[] { window.IsSetToAll == true ? "ALL" : window.BroadcastToUniqueID, };
-				duplexer.Transmitter.Resume(packet);
+				this.serviceChannelDuplexer.Transmitter.Resume(packet);
 			}
 		}
 
@@ -994,13 +991,12 @@ namespace LanleDor.BeltaBex.Console
 
 			if (window.ShowModal())
 			{
-				var duplexer = serviceChannelDuplexer;
 				Packet packet = new Packet();
 
 				packet.Header = "REQUEST";
 				packet.Description = "SET EMERGENCY";
 				packet.Contents = new string[] { window.IsSetToAll == true ? "ALL" : window.BroadcastToUniqueID, };
-				duplexer.Transmitter.Resume(packet);
+				this.serviceChannelDuplexer.Transmitter.Resume(packet);
 			}
 		}
 
@@ -1261,7 +1257,7 @@ namespace LanleDor.BeltaBex.Console
 					SafeUpdateProgressBar("Loading Configuration", 2, true);
 					this.LoadAlertSoundController();
                     var licenseFilePath = Path.Combine(BeltaBexConfiguration.ProgramDataDirectory, "beltabex.lic");
-                    var license = LoadLicensing(licenseFilePath);
+                    LoadLicensing(licenseFilePath);
                     this.InitializeUpdateAvailabilityMonitoring();
 					this.SafeUpdateProgressBar("Loading Sensors", 3, true);
 					// Sensor cards are list box items, so loading them must run on the UI thread.
@@ -1321,7 +1317,7 @@ namespace LanleDor.BeltaBex.Console
 					LayoutRoot.Dispatcher.BeginInvoke((System.Action)delegate()
 					{
 						Menu.IsEnabled = true;
-						Content.IsEnabled = true;
+						contentGrid.IsEnabled = true;
 					}, new object[] { });
 				}
 			});
@@ -1360,7 +1356,7 @@ namespace LanleDor.BeltaBex.Console
         }
 
         /// <summary>
-        /// Auto lets the monitor check at the configured hour; OnStartup stops the monitor and
+        /// UpdateAtHour lets the monitor check at the configured hour; UpdateAtStartup stops the monitor and
         /// checks once, blocking until the answer arrives; any other option turns checking off.
         /// </summary>
         private void ConfigureUpdateAvailabilityMonitor()
@@ -1702,8 +1698,8 @@ namespace LanleDor.BeltaBex.Console
 		}
 
 		/// <summary>
-		/// Under any view other than All a card without a readout is hidden. Under Emergency, Set
-		/// and Tbd count as in emergency; any other state keeps the card's visibility unchanged.
+		/// Under any view other than All a card without a readout is hidden. Under Emergency, UnitAlert
+		/// and ForcedAlert count as in emergency; any other state keeps the card's visibility unchanged.
 		/// </summary>
 		private void UpdateSensorCardVisibilityFromCurrentView(SensorCard card, ViewOption viewOption, object criteria)
 		{
@@ -1795,7 +1791,7 @@ namespace LanleDor.BeltaBex.Console
 		/// Returns true without a prompt when locking is off or no password is set; otherwise the
 		/// result of the password dialog decides.
 		/// </summary>
-		private bool PromptForAdminPrivilages()
+		private bool PromptForAdminPrivileges()
 		{
 			if (BeltaBexConfiguration.Default == null)
 			{
