@@ -8,7 +8,7 @@ using LanleDor.BeltaBex.Core.IO;
 namespace LanleDor.BeltaBex.Console.Windows.Media
 {
     /// <summary>
-    /// Interaction logic for EditTimeAllowancesWindow.xaml
+    /// Interaction logic for EditSoundTimeAllowanceWindow.xaml
     /// </summary>
     public partial class EditSoundTimeAllowanceWindow : Window
     {
