@@ -628,14 +628,14 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             // The selections are saved before rebinding because ForceBind reloads the port list
             // and would otherwise lose the user's choice.
-            string selectedAudioPort = this.comPortComboBox.SelectedValue as string;
-            string selectedSerialPort = this.dapComPortComboBox.SelectedValue as string;
+            string selectedDataPort = this.comPortComboBox.SelectedValue as string;
+            string selectedAudioPort = this.dapComPortComboBox.SelectedValue as string;
 
             this.comPortComboBox.ForceBind();
-            this.comPortComboBox.SelectedValue = selectedAudioPort;
+            this.comPortComboBox.SelectedValue = selectedDataPort;
 
             this.dapComPortComboBox.ForceBind();
-            this.dapComPortComboBox.SelectedValue = selectedSerialPort;
+            this.dapComPortComboBox.SelectedValue = selectedAudioPort;
         }
 
         private void DeleteSelectedLogFile()

@@ -146,14 +146,14 @@ namespace LanleDor.BeltaBex.Console.Windows
 
 		private void ViewDependenciesForSelectedEmailMessage()
 		{
-			string groupName;
+			string messageName;
 			EmailMessageDependenciesWindow win;
 
 			if (messageListBox.IsItemSelected())
 			{
-				groupName = (string)messageListBox.SelectedValue;
+				messageName = (string)messageListBox.SelectedValue;
 
-				win = new EmailMessageDependenciesWindow(groupName);
+				win = new EmailMessageDependenciesWindow(messageName);
 
 				win.ShowDialog();
 			}
