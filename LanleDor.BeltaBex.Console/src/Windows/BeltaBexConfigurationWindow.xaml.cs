@@ -1189,7 +1189,7 @@ namespace LanleDor.BeltaBex.Console.Windows
                 {
                     if (!NetworkHelper.IsPortValid(this.ftpServerPortTextBox.Text))
                     {
-                        this.DisplayInputError(string.Format("The FTP server port must be a value between {0} and {1}.", 1, 65535));
+                        this.DisplayInputError(string.Format("The FTP server port must be a value between {0} and {1}.", NetworkHelper.MinPortNumber, NetworkHelper.MaxPortNumber));
                         return false;
                     }
 

@@ -125,7 +125,7 @@ namespace LanleDor.BeltaBex.Console.Windows
 		{
 			// This assumes every unique ID is exactly six characters, matching the "{0} ({1})"
 			// format above. A shorter item throws, and a null selection throws too.
-			get { return ((string) uniqueIDsComboBox.SelectedItem).Substring(0, 6); }
+			get { return ((string) uniqueIDsComboBox.SelectedItem).Substring(0, LanleDor.Core.Data.UniqueId.Length); }
 		}
 
 		public bool IsSendEmailSelected
