@@ -81,7 +81,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             {
                 // The port names are sorted because SerialPort.GetPortNames returns them in no
                 // guaranteed order.
-                return SerialPort.GetPortNames().OrderBy(s => s.ToString()).ToArray();
+                return SerialPort.GetPortNames().OrderBy(s => s).ToArray();
             }
         }
 

@@ -86,7 +86,7 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             get
             {
-                return SerialPort.GetPortNames().OrderBy(s => s.ToString()).ToArray();
+                return SerialPort.GetPortNames().OrderBy(s => s).ToArray();
             }
         }
 

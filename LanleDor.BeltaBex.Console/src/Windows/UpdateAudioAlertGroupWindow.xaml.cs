@@ -85,7 +85,7 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             get
             {
-                return SerialPort.GetPortNames().OrderBy(s => s.ToString()).ToArray();
+                return SerialPort.GetPortNames().OrderBy(s => s).ToArray();
             }
         }
 

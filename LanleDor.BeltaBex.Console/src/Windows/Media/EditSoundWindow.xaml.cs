@@ -53,7 +53,7 @@ namespace LanleDor.BeltaBex.Console.Windows.Media
                 // An empty path is stored as null. Otherwise GetFullPath resolves a relative path
                 // against the current directory, because UriKind.Absolute rejects relative text.
                 this.AlertSoundParams.SoundFileUri = string.IsNullOrEmpty(this.filePathTextBox.Text)
-                    ? (Uri)null
+                    ? null
                     : new Uri(s.Path.GetFullPath(this.filePathTextBox.Text), UriKind.Absolute);
                 // Setting DialogResult closes the dialog and makes ShowDialog return true.
                 this.DialogResult = true;
