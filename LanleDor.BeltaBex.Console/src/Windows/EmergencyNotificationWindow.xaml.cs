@@ -147,7 +147,6 @@ namespace LanleDor.BeltaBex.Console.Windows
 		{
 			var messageToSend = CreateEmailMessageToSend();
 
-			var beltabexEmailAddress = new MailAddress(BeltaBexConfiguration.Default.MailServerSendAs);
 			var client = new SmtpClient(BeltaBexConfiguration.Default.MailServerAddress,
 				BeltaBexConfiguration.Default.MailServerPort);
 			// This runs after SendAsync finishes on the UI thread, which reports the result to the
