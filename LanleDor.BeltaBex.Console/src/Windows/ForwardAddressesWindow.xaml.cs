@@ -18,7 +18,7 @@ namespace LanleDor.BeltaBex.Console.Windows
 
 		public ObservableCollection<string> Addresses { get; private set; }
 
-		private void addAddressbutton_Click(object sender, RoutedEventArgs e)
+		private void addAddressButton_Click(object sender, RoutedEventArgs e)
 		{
 			AddAddress();
 		}
