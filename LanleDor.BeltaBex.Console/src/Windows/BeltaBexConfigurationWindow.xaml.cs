@@ -81,7 +81,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             {
                 // The port names are sorted because SerialPort.GetPortNames returns them in no
                 // guaranteed order.
-                return SerialPort.GetPortNames().OrderBy(s => s.ToString()).ToArray();
+                return SerialPort.GetPortNames().OrderBy(s => s).ToArray();
             }
         }
 
@@ -628,14 +628,14 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             // The selections are saved before rebinding because ForceBind reloads the port list
             // and would otherwise lose the user's choice.
-            string selectedAudioPort = this.comPortComboBox.SelectedValue as string;
-            string selectedSerialPort = this.dapComPortComboBox.SelectedValue as string;
+            string selectedDataPort = this.comPortComboBox.SelectedValue as string;
+            string selectedAudioPort = this.dapComPortComboBox.SelectedValue as string;
 
             this.comPortComboBox.ForceBind();
-            this.comPortComboBox.SelectedValue = selectedAudioPort;
+            this.comPortComboBox.SelectedValue = selectedDataPort;
 
             this.dapComPortComboBox.ForceBind();
-            this.dapComPortComboBox.SelectedValue = selectedSerialPort;
+            this.dapComPortComboBox.SelectedValue = selectedAudioPort;
         }
 
         private void DeleteSelectedLogFile()
@@ -1189,7 +1189,7 @@ namespace LanleDor.BeltaBex.Console.Windows
                 {
                     if (!NetworkHelper.IsPortValid(this.ftpServerPortTextBox.Text))
                     {
-                        this.DisplayInputError(string.Format("The FTP server port must be a value between {0} and {1}.", 1, 65535));
+                        this.DisplayInputError(string.Format("The FTP server port must be a value between {0} and {1}.", NetworkHelper.MinPortNumber, NetworkHelper.MaxPortNumber));
                         return false;
                     }
 

@@ -125,7 +125,7 @@ namespace LanleDor.BeltaBex.Console.Windows
 		{
 			// This assumes every unique ID is exactly six characters, matching the "{0} ({1})"
 			// format above. A shorter item throws, and a null selection throws too.
-			get { return ((string) uniqueIDsComboBox.SelectedItem).Substring(0, 6); }
+			get { return ((string) uniqueIDsComboBox.SelectedItem).Substring(0, LanleDor.Core.Data.UniqueId.Length); }
 		}
 
 		public bool IsSendEmailSelected
@@ -147,7 +147,6 @@ namespace LanleDor.BeltaBex.Console.Windows
 		{
 			var messageToSend = CreateEmailMessageToSend();
 
-			var beltabexEmailAddress = new MailAddress(BeltaBexConfiguration.Default.MailServerSendAs);
 			var client = new SmtpClient(BeltaBexConfiguration.Default.MailServerAddress,
 				BeltaBexConfiguration.Default.MailServerPort);
 			// This runs after SendAsync finishes on the UI thread, which reports the result to the
