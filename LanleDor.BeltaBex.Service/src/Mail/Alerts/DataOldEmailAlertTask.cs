@@ -44,7 +44,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 							//Find the required EmailMessageOptions with the key "DataOld" - if found - generate message
 							//Transmit & Store The Message.
 							if (group.ActiveMessageOptions == null &&
-								group.MessageOptions.TryGetValue("DataOld", out options)) {
+								group.MessageOptions.TryGetValue(AlertMessageOptionKeys.DataOld, out options)) {
 								if (options.ActivatedMessage.UseDynamicSubject) {
 									options.ActivatedMessage.Subject = String.Format("{0} at DATA OLD at {1}", group.Name, DateTime.Now.ToShortTimeString());
 								}

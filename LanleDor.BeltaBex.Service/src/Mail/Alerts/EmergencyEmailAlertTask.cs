@@ -51,7 +51,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 								// options stays null unless the state is an emergency and the group has
 								// an "Emergency" entry.
 								if (group.EmergencyState != EmergencyState.None &&
-									group.MessageOptions.TryGetValue("Emergency", out options)) {
+									group.MessageOptions.TryGetValue(AlertMessageOptionKeys.Emergency, out options)) {
 									if (options.ActivatedMessage.UseDynamicSubject) {
 										options.ActivatedMessage.Subject = String.Format("{0} at EMERGENCY at {1}", group.Name, DateTime.Now.ToShortTimeString());
 									}

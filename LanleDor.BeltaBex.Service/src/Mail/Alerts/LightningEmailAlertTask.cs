@@ -60,7 +60,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 								    // down from red alert sends no warning email.
 								    case LightningAlert.Warning:
 									    //If We Have The Message Options, And Active Message Options Are Not Red Alert
-									    if (group.MessageOptions.TryGetValue("Warning", out options) &&
+									    if (group.MessageOptions.TryGetValue(AlertMessageOptionKeys.Warning, out options) &&
 										    group.ActiveMessageOptions != options && !IsActiveMessageOptionsRedAlert(group)) {
 										    Trace.TraceEvent(TraceEventType.Verbose, 0, String.Format("Entity {0} is at WARNING. Generating message...", group.Name));
 										    if (options.ActivatedMessage.UseDynamicSubject) {
@@ -73,7 +73,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 								    // A red alert replaces an active warning, but is not sent
 								    // again while it is already active.
 								    case LightningAlert.RedAlert:
-									    if (group.MessageOptions.TryGetValue("RedAlert", out options) && group.ActiveMessageOptions != options) {
+									    if (group.MessageOptions.TryGetValue(AlertMessageOptionKeys.RedAlert, out options) && group.ActiveMessageOptions != options) {
 										    Trace.TraceEvent(TraceEventType.Verbose, 0, String.Format("Entity {0} is at RED ALERT. Generating message...", group.Name));
 										    if (options.ActivatedMessage.UseDynamicSubject) {
 											    options.ActivatedMessage.Subject = String.Format("{0} at RED ALERT at {1}", group.Name, DateTime.Now.ToShortTimeString());
@@ -110,7 +110,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 		/// </summary>
 		private Boolean IsActiveMessageOptionsRedAlert(EmailGroup group) {
 			EmailMessageOptions options;
-			return group.MessageOptions.TryGetValue("RedAlert", out options) && options == group.ActiveMessageOptions;
+			return group.MessageOptions.TryGetValue(AlertMessageOptionKeys.RedAlert, out options) && options == group.ActiveMessageOptions;
 		}
 
 		#endregion

@@ -42,7 +42,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 										//Find the required EmailMessageOptions - if found - generate message
 										//Transmit & Store The Message.
 										if (group.ActiveMessageOptions == null &&
-                                            group.MessageOptions.TryGetValue("TestFailed", out options)) {
+                                            group.MessageOptions.TryGetValue(AlertMessageOptionKeys.TestFailed, out options)) {
 											if (options.ActivatedMessage.UseDynamicSubject) {
 												options.ActivatedMessage.Subject = String.Format("{0} at TEST FAILED at {1}", group.Name, DateTime.Now.ToShortTimeString());
 											}

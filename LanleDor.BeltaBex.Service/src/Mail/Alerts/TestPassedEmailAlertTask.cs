@@ -37,7 +37,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 
 									//Find the required EmailMessageOptions - if found - generate message
 									//Transmit & Store The Message.
-									if (group.ActiveMessageOptions == null && group.MessageOptions.TryGetValue("TestPassed", out options)) {
+									if (group.ActiveMessageOptions == null && group.MessageOptions.TryGetValue(AlertMessageOptionKeys.TestPassed, out options)) {
 										if (options.ActivatedMessage.UseDynamicSubject) {
 											options.ActivatedMessage.Subject = String.Format("{0} at TEST PASSED at {1}", group.Name, DateTime.Now.ToShortTimeString());
 										}
