@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 
+using LanleDor.Core.Data;
 using LanleDor.IO;
 
 namespace LanleDor.BeltaBex.Service.IO {
@@ -11,7 +12,7 @@ namespace LanleDor.BeltaBex.Service.IO {
 		/// <summary>
 		/// By default, files whose localtime is more than 25 seconds old are marked.
 		/// </summary>
-		private Int32 outdatedThresholdSeconds = 25;
+		private Int32 outdatedThresholdSeconds = SensorReadout.ExpirySeconds;
 
 		#region Constructor
 
