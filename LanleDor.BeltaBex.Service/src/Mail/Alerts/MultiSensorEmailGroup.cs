@@ -31,16 +31,16 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 		public void AddOrUpdateReadout(SensorReadout readout) {
 			// Replaces the stored readout with the same unique ID, otherwise appends. UniqueIDs is
 			// not checked here, so callers filter with HasUniqueID first.
-			Boolean added = false;
+			Boolean replaced = false;
 			
-			for (Int32 i = 0; i < readouts.Count && !added; i++) {
+			for (Int32 i = 0; i < readouts.Count && !replaced; i++) {
 				if (readouts[i].UnitReadout.UniqueID == readout.UnitReadout.UniqueID) {
 					readouts[i] = readout;
-					added = true;
+					replaced = true;
 				}
 			}
 
-            if (!added) { 
+            if (!replaced) { 
                 readouts.Add(readout); 
             }
 		}
