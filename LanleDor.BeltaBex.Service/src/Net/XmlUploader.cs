@@ -23,7 +23,7 @@ namespace LanleDor.BeltaBex.Service.Net
         /// <param name="credentials">The credentials to use for connecting to the host.</param>
         /// <param name="uniqueIds">The uniqueID's to search for and upload to FTP.</param>
         public XmlUploader(String host, int port, NetworkCredential credentials, String[] uniqueIds) {
-            this.host = (host.StartsWith(Uri.UriSchemeFtp + "://")) ? (this.host = host.Remove(0, 6).TrimEnd('/')) : (this.host = host.TrimEnd('/'));
+            this.host = host.StartsWith(Uri.UriSchemeFtp + "://") ? host.Remove(0, 6).TrimEnd('/') : host.TrimEnd('/');
             this.port = port;
             client.Credentials = credentials;
             // ASCII matches the encoding used to serialize the XML in UploadReadoutToFtp.
