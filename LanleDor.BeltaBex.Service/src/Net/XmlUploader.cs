@@ -71,19 +71,19 @@ namespace LanleDor.BeltaBex.Service.Net
 
 		private void UploadReadoutToFtp(SensorReadout readout) {
 			lock (client) {
-				Stopwatch st = new Stopwatch();
+				Stopwatch stopwatch = new Stopwatch();
 
 				Uri fullAddress = CreateFullAddress(readout.UnitReadout.UniqueID.ToString());
 				String content  = readout.ToXml(Encoding.ASCII);
                 
-                st.Start();
+                stopwatch.Start();
 				String reply = client.UploadString(fullAddress, content);
-				st.Stop();
+				stopwatch.Stop();
 
 				// With smart uploading, the interval is replaced by the moving average of recent
 				// upload durations in seconds.
 				if (UseSmartUploading) {
-					UploadInterval = uploadIntervalAverage.Add(st.Elapsed.TotalSeconds);
+					UploadInterval = uploadIntervalAverage.Add(stopwatch.Elapsed.TotalSeconds);
 				}
 
 				// A non-empty server reply counts as failure; the exception propagates out of
