@@ -43,7 +43,7 @@ namespace LanleDor.BeltaBex.Service.Net
                 // Only readouts with some lightning alert from a listed unique ID are uploaded.
                 if(readout.WeatherReadout.LightningAlert != LightningAlert.Unknown && isListed) {
 				    //Check The Single and Multi Upload Interval
-                    SensorReadoutUploadTracker tracker = trackers.FindByUniqueID(readout.UnitReadout.UniqueID.ToString());
+                    SensorReadoutUploadTracker tracker = trackers.FindByUniqueID(readout.UnitReadout.UniqueID);
                     // A new tracker starts with this readout as LastReadout, so the first readout
                     // for an ID has a zero time difference and uploads only if UploadInterval is
                     // zero or less.
@@ -73,7 +73,7 @@ namespace LanleDor.BeltaBex.Service.Net
 			lock (client) {
 				Stopwatch stopwatch = new Stopwatch();
 
-				Uri fullAddress = CreateFullAddress(readout.UnitReadout.UniqueID.ToString());
+				Uri fullAddress = CreateFullAddress(readout.UnitReadout.UniqueID);
 				String content  = readout.ToXml(Encoding.ASCII);
                 
                 stopwatch.Start();
@@ -134,7 +134,7 @@ namespace LanleDor.BeltaBex.Service.Net
                 lock (this) {
                     foreach (SensorReadoutUploadTracker tracker in this) {
                         if (tracker.LastReadout != null &&
-                            tracker.LastReadout.UnitReadout.UniqueID.ToString() == uniqueID) {
+                            tracker.LastReadout.UnitReadout.UniqueID == uniqueID) {
                                 return tracker;
                         }
                     }

@@ -28,7 +28,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 
 				lock (EmailGroups) {
 					foreach (SingleSensorEmailGroup group in EmailGroups) {
-						if (group.UniqueID == readout.UnitReadout.UniqueID.ToString()) {
+						if (group.UniqueID == readout.UnitReadout.UniqueID) {
 							group.Readout = readout;
 						}
 					}

@@ -29,7 +29,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 					foreach (EmergencyEmailGroup group in EmailGroups) {
 						// Each readout updates every group that lists its ID, so one sensor can
 						// feed several groups.
-						if (group.HasUniqueID(readout.UnitReadout.UniqueID.ToString())) {
+						if (group.HasUniqueID(readout.UnitReadout.UniqueID)) {
 							group.AddOrUpdateReadout(readout);
 
 							//We're Good

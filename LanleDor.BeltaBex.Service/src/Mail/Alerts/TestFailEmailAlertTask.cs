@@ -26,7 +26,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 				lock (EmailGroups) {
 					//Find matching group
 					foreach (SingleSensorEmailGroup group in EmailGroups) {
-						if (group.UniqueID == readout.UnitReadout.UniqueID.ToString()) {
+						if (group.UniqueID == readout.UnitReadout.UniqueID) {
 							group.Readout = readout;
 							
 							// Aborted readouts neither send nor re-arm, so an aborted test leaves
