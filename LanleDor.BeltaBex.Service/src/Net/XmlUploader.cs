@@ -23,7 +23,7 @@ namespace LanleDor.BeltaBex.Service.Net
         /// <param name="credentials">The credentials to use for connecting to the host.</param>
         /// <param name="uniqueIds">The uniqueID's to search for and upload to FTP.</param>
         public XmlUploader(String host, int port, NetworkCredential credentials, String[] uniqueIds) {
-            this.host = (host.StartsWith(Uri.UriSchemeFtp + "://")) ? (this.host = host.Remove(0, 6).TrimEnd('/')) : (this.host = host.TrimEnd('/'));
+            this.host = host.StartsWith(Uri.UriSchemeFtp + "://") ? host.Remove(0, 6).TrimEnd('/') : host.TrimEnd('/');
             this.port = port;
             client.Credentials = credentials;
             // ASCII matches the encoding used to serialize the XML in UploadReadoutToFtp.
@@ -43,7 +43,7 @@ namespace LanleDor.BeltaBex.Service.Net
                 // Only readouts with some lightning alert from a listed unique ID are uploaded.
                 if(readout.WeatherReadout.LightningAlert != LightningAlert.Unknown && isListed) {
 				    //Check The Single and Multi Upload Interval
-                    SensorReadoutUploadTracker tracker = trackers.FindByUniqueID(readout.UnitReadout.UniqueID.ToString());
+                    SensorReadoutUploadTracker tracker = trackers.FindByUniqueID(readout.UnitReadout.UniqueID);
                     // A new tracker starts with this readout as LastReadout, so the first readout
                     // for an ID has a zero time difference and uploads only if UploadInterval is
                     // zero or less.
@@ -71,19 +71,19 @@ namespace LanleDor.BeltaBex.Service.Net
 
 		private void UploadReadoutToFtp(SensorReadout readout) {
 			lock (client) {
-				Stopwatch st = new Stopwatch();
+				Stopwatch stopwatch = new Stopwatch();
 
-				Uri fullAddress = CreateFullAddress(readout.UnitReadout.UniqueID.ToString());
+				Uri fullAddress = CreateFullAddress(readout.UnitReadout.UniqueID);
 				String content  = readout.ToXml(Encoding.ASCII);
                 
-                st.Start();
+                stopwatch.Start();
 				String reply = client.UploadString(fullAddress, content);
-				st.Stop();
+				stopwatch.Stop();
 
 				// With smart uploading, the interval is replaced by the moving average of recent
 				// upload durations in seconds.
 				if (UseSmartUploading) {
-					UploadInterval = uploadIntervalAverage.Add(st.Elapsed.TotalSeconds);
+					UploadInterval = uploadIntervalAverage.Add(stopwatch.Elapsed.TotalSeconds);
 				}
 
 				// A non-empty server reply counts as failure; the exception propagates out of
@@ -134,7 +134,7 @@ namespace LanleDor.BeltaBex.Service.Net
                 lock (this) {
                     foreach (SensorReadoutUploadTracker tracker in this) {
                         if (tracker.LastReadout != null &&
-                            tracker.LastReadout.UnitReadout.UniqueID.ToString() == uniqueID) {
+                            tracker.LastReadout.UnitReadout.UniqueID == uniqueID) {
                                 return tracker;
                         }
                     }

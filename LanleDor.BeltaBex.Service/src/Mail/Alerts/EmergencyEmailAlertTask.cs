@@ -29,7 +29,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 					foreach (EmergencyEmailGroup group in EmailGroups) {
 						// Each readout updates every group that lists its ID, so one sensor can
 						// feed several groups.
-						if (group.HasUniqueID(readout.UnitReadout.UniqueID.ToString())) {
+						if (group.HasUniqueID(readout.UnitReadout.UniqueID)) {
 							group.AddOrUpdateReadout(readout);
 
 							//We're Good
@@ -51,7 +51,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 								// options stays null unless the state is an emergency and the group has
 								// an "Emergency" entry.
 								if (group.EmergencyState != EmergencyState.None &&
-									group.MessageOptions.TryGetValue("Emergency", out options)) {
+									group.MessageOptions.TryGetValue(AlertMessageOptionKeys.Emergency, out options)) {
 									if (options.ActivatedMessage.UseDynamicSubject) {
 										options.ActivatedMessage.Subject = String.Format("{0} at EMERGENCY at {1}", group.Name, DateTime.Now.ToShortTimeString());
 									}

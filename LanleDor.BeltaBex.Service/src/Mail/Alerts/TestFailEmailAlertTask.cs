@@ -26,7 +26,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 				lock (EmailGroups) {
 					//Find matching group
 					foreach (SingleSensorEmailGroup group in EmailGroups) {
-						if (group.UniqueID == readout.UnitReadout.UniqueID.ToString()) {
+						if (group.UniqueID == readout.UnitReadout.UniqueID) {
 							group.Readout = readout;
 							
 							// Aborted readouts neither send nor re-arm, so an aborted test leaves
@@ -42,7 +42,7 @@ namespace LanleDor.BeltaBex.Service.Mail.Alerts {
 										//Find the required EmailMessageOptions - if found - generate message
 										//Transmit & Store The Message.
 										if (group.ActiveMessageOptions == null &&
-                                            group.MessageOptions.TryGetValue("TestFailed", out options)) {
+                                            group.MessageOptions.TryGetValue(AlertMessageOptionKeys.TestFailed, out options)) {
 											if (options.ActivatedMessage.UseDynamicSubject) {
 												options.ActivatedMessage.Subject = String.Format("{0} at TEST FAILED at {1}", group.Name, DateTime.Now.ToShortTimeString());
 											}
