@@ -1257,7 +1257,7 @@ namespace LanleDor.BeltaBex.Console
 					SafeUpdateProgressBar("Loading Configuration", 2, true);
 					this.LoadAlertSoundController();
                     var licenseFilePath = Path.Combine(BeltaBexConfiguration.ProgramDataDirectory, "beltabex.lic");
-                    LoadLicensing(licenseFilePath);
+                    var license = LoadLicensing(licenseFilePath);
                     this.InitializeUpdateAvailabilityMonitoring();
 					this.SafeUpdateProgressBar("Loading Sensors", 3, true);
 					// Sensor cards are list box items, so loading them must run on the UI thread.
