@@ -95,7 +95,7 @@ namespace LanleDor.BeltaBex.Console
             catch (Exception ex)
             {
                 ErrorReporting.Report(ex);
-                ErrorReporting.GetResponse(ex, true, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, true, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -125,7 +125,7 @@ namespace LanleDor.BeltaBex.Console
 			}
 			catch (Exception err)
 			{
-                ErrorReporting.GetResponse(err, true, true, "Other", "Normal");
+                ErrorReporting.GetResponse(err, true, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
 			}
 		}
 
@@ -142,7 +142,7 @@ namespace LanleDor.BeltaBex.Console
 			}
 			catch (Exception err)
 			{
-                ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
 			}
 		}
 
@@ -159,7 +159,7 @@ namespace LanleDor.BeltaBex.Console
 			}
 			catch (Exception err)
 			{
-                ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
 			}
 		}
 
@@ -175,7 +175,7 @@ namespace LanleDor.BeltaBex.Console
                 }
                 catch (Exception err)
                 {
-                    ErrorReporting.GetResponse(err, true, true, "Other", "Normal");
+                    ErrorReporting.GetResponse(err, true, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
                 }
             }
         }
@@ -192,7 +192,7 @@ namespace LanleDor.BeltaBex.Console
                 }
                 catch (Exception err)
                 {
-                    ErrorReporting.GetResponse(err, true, true, "Other", "Normal");
+                    ErrorReporting.GetResponse(err, true, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
                 }
             }
         }
@@ -209,7 +209,7 @@ namespace LanleDor.BeltaBex.Console
                 }
                 catch (Exception err)
                 {
-                    ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                    ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
                 }
             }
         }
@@ -241,7 +241,7 @@ namespace LanleDor.BeltaBex.Console
             }
 			catch (Exception err)
 			{
-                ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
 			}
 		}
 
@@ -257,7 +257,7 @@ namespace LanleDor.BeltaBex.Console
             }
             catch (Exception err)
             {
-                ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -329,7 +329,7 @@ namespace LanleDor.BeltaBex.Console
             }
             catch (Exception err)
             {
-                 ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                 ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -341,7 +341,7 @@ namespace LanleDor.BeltaBex.Console
             }
             catch (Exception err)
             {
-                ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -353,7 +353,7 @@ namespace LanleDor.BeltaBex.Console
             }
             catch (Exception err)
             {
-                ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -369,7 +369,7 @@ namespace LanleDor.BeltaBex.Console
                 }
                 catch (Exception err)
                 {
-                    ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                    ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
                 }
             }
         }
@@ -386,7 +386,7 @@ namespace LanleDor.BeltaBex.Console
                 }
                 catch (Exception err)
                 {
-                    ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                    ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
                 }
             }
         }
@@ -439,7 +439,7 @@ namespace LanleDor.BeltaBex.Console
             }
             catch (Exception err)
             {
-                ErrorReporting.GetResponse(err, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(err, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -1303,11 +1303,11 @@ namespace LanleDor.BeltaBex.Console
 				}
 				catch (ConfigurationException ex)
 				{
-					ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+					ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
 				}
 				catch (Exception ex)
 				{
-					ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+					ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
 				}
 				finally
 				{
@@ -1486,7 +1486,7 @@ namespace LanleDor.BeltaBex.Console
 			}
 			catch (Exception err)
 			{
-				var response = ErrorReporting.GetResponse(err, true, true, "Other", "Normal");
+				var response = ErrorReporting.GetResponse(err, true, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
 
 				switch (response)
 				{
@@ -1642,7 +1642,7 @@ namespace LanleDor.BeltaBex.Console
                         }
                         catch (Exception ex)
                         {
-                            ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                            ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
                         }
                     });
             }

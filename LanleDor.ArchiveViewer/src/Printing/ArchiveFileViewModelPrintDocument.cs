@@ -41,7 +41,7 @@ namespace LanleDor.ArchiveViewer.Printing
             }
             catch (Exception exception)
             {
-                ErrorReporting.GetResponse(exception, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -53,7 +53,7 @@ namespace LanleDor.ArchiveViewer.Printing
             }
             catch (Exception exception)
             {
-                ErrorReporting.GetResponse(exception, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 

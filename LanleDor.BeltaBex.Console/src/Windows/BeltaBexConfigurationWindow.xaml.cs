@@ -196,7 +196,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -208,7 +208,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -242,7 +242,7 @@ namespace LanleDor.BeltaBex.Console.Windows
         {
             this.Dispatcher.Invoke(new Action(() =>
                 {
-                    ErrorReporting.GetResponse(e.Exception, false, true, "Other", "Normal");
+                    ErrorReporting.GetResponse(e.Exception, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
 
                     this.startProgressGrid.Visibility = System.Windows.Visibility.Hidden;
                     this.stopProgressGrid.Visibility = System.Windows.Visibility.Hidden;
@@ -265,7 +265,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -296,7 +296,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -397,7 +397,7 @@ namespace LanleDor.BeltaBex.Console.Windows
                 }
                 catch (Exception ex)
                 {
-                    ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                    ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
                 }
             }
             else
@@ -414,7 +414,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -436,7 +436,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "UI", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.UI, UserDamageLevel.Normal);
             }
         }
 
@@ -456,7 +456,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "UI", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.UI, UserDamageLevel.Normal);
             }
         }
 
@@ -476,7 +476,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "UI", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.UI, UserDamageLevel.Normal);
             }
         }
 
@@ -498,7 +498,7 @@ namespace LanleDor.BeltaBex.Console.Windows
                 }
                 catch (Exception ex)
                 {
-                    ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                    ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
                 }
             }
         }
@@ -523,7 +523,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             { 
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 

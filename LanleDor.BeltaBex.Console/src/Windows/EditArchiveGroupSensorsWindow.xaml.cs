@@ -45,7 +45,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -57,7 +57,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 

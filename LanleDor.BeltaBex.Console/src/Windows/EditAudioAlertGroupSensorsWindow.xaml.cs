@@ -51,7 +51,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 
@@ -63,7 +63,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 

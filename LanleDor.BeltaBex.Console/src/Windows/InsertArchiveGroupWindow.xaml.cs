@@ -37,7 +37,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (System.Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 

@@ -39,7 +39,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 

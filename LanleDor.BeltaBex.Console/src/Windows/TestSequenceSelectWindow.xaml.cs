@@ -48,7 +48,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             {                
                 // If loading fails the list stays empty, so Run will then show the "must be
                 // selected" message.
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }            
         }
 
@@ -74,7 +74,7 @@ namespace LanleDor.BeltaBex.Console.Windows
             }
             catch (Exception ex)
             {                
-                ErrorReporting.GetResponse(ex, false, true, "Other", "Normal");
+                ErrorReporting.GetResponse(ex, false, true, ErrorResolutionContext.Other, UserDamageLevel.Normal);
             }
         }
 

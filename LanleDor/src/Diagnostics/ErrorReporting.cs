@@ -54,14 +54,6 @@ namespace LanleDor.Diagnostics
         }
 
         public static ErrorResponse GetResponse(Exception exception, bool allowOptions, bool report,
-            string context, string damageLevel)
-        {
-            return GetResponse(exception, allowOptions, report,
-                (ErrorResolutionContext)Enum.Parse(typeof(ErrorResolutionContext), context),
-                (UserDamageLevel)Enum.Parse(typeof(UserDamageLevel), damageLevel));
-        }
-
-        public static ErrorResponse GetResponse(Exception exception, bool allowOptions, bool report,
             ErrorResolutionContext context, UserDamageLevel damageLevel)
         {
             if (report)

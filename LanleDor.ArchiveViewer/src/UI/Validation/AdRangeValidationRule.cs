@@ -58,7 +58,7 @@ namespace LanleDor.ArchiveViewer.UI.Validation
             {
                 // Any failure, including a null value, is reported and then returned as a generic
                 // validation error.
-                ErrorReporting.GetResponse(exception, false, true, "UI", "Normal");
+                ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.UI, UserDamageLevel.Normal);
                 return new ValidationResult(false, "An error occurred during validation.");
             }
         }

@@ -58,7 +58,7 @@ namespace LanleDor.ArchiveViewer.UI.Validation
             {
                 // Every failure, including a null value whose GetType throws, is reported and then
                 // shown as a generic validation error.
-                ErrorReporting.GetResponse(exception, false, true, "UI", "Normal");
+                ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.UI, UserDamageLevel.Normal);
                 return new ValidationResult(false, "An error occurred during validation.");
             }
         }

@@ -46,7 +46,7 @@ namespace LanleDor.ArchiveViewer.UI.Validation
             }
             catch (Exception exception)
             {
-                ErrorReporting.GetResponse(exception, false, true, "UI", "Normal");
+                ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.UI, UserDamageLevel.Normal);
                 return new ValidationResult(false, "An error occurred during validation.");
             }
         }

@@ -48,7 +48,7 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
             }
             catch (Exception exception)
             {
-                ErrorReporting.GetResponse(exception, false, true, "Archiving", "Normal");
+                ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.Archiving, UserDamageLevel.Normal);
             }
         }
 
@@ -66,7 +66,7 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
             }
             catch (Exception exception)
             {
-                ErrorReporting.GetResponse(exception, false, true, "Archiving", "Normal");
+                ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.Archiving, UserDamageLevel.Normal);
             }
         } 
 

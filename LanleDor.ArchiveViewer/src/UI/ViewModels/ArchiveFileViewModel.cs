@@ -61,11 +61,11 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
             }
             catch (FileNotFoundException fnfe)
             {
-                ErrorReporting.GetResponse(fnfe, false, true, "Archiving", "Normal");
+                ErrorReporting.GetResponse(fnfe, false, true, ErrorResolutionContext.Archiving, UserDamageLevel.Normal);
             }
             catch (Exception exception)
             {
-                ErrorReporting.GetResponse(exception, false, true, "Archiving", "Blocker");
+                ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.Archiving, UserDamageLevel.Blocker);
             }
         }
 
@@ -99,11 +99,11 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
                 }
                 catch (FileNotFoundException fnfe)
                 {
-                    ErrorReporting.GetResponse(fnfe, false, true, "Archiving", "Normal");
+                    ErrorReporting.GetResponse(fnfe, false, true, ErrorResolutionContext.Archiving, UserDamageLevel.Normal);
                 }
                 catch (Exception exception)
                 {
-                    ErrorReporting.GetResponse(exception, false, true, "Archiving", "Blocker");
+                    ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.Archiving, UserDamageLevel.Blocker);
                 }
                 finally
                 {
@@ -126,7 +126,7 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
             }
             catch (Exception exception)
             {
-                ErrorReporting.GetResponse(exception, false, true, "Archiving", "Blocker");
+                ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.Archiving, UserDamageLevel.Blocker);
             }
         }
 
@@ -149,11 +149,11 @@ namespace LanleDor.ArchiveViewer.UI.ViewModels
                 }
                 catch (IOException ioe) when ((ioe.HResult & 0xFFFF) == 32)
                 {
-                    ErrorReporting.GetResponse(ioe, false, false, "Archiving", "Normal");
+                    ErrorReporting.GetResponse(ioe, false, false, ErrorResolutionContext.Archiving, UserDamageLevel.Normal);
                 }
                 catch (Exception exception)
                 {
-                    ErrorReporting.GetResponse(exception, false, true, "Archiving", "Blocker");
+                    ErrorReporting.GetResponse(exception, false, true, ErrorResolutionContext.Archiving, UserDamageLevel.Blocker);
                 }
             }
         }
