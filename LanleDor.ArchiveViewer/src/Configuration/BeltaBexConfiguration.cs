@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using LanleDor.IO;
 
 namespace LanleDor.ArchiveViewer.Configuration
